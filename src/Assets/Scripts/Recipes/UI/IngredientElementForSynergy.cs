@@ -1,0 +1,36 @@
+using I2.Loc;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+namespace Synthesis.Recipes.UI {
+    public class IngredientElementForSynergy : MonoBehaviour {
+        [SerializeField] Text itemCostField;
+        [SerializeField] List<Text> traitNameFields;
+        [SerializeField] Image itemIcon;
+        [SerializeField] GameObject selectionIndicator;
+
+        public void SetUI(Item targetItem) {
+            itemIcon.sprite = targetItem.Icon;
+            itemCostField.text = targetItem.ItemCost.ToString();
+
+            for(int i = 0; i < traitNameFields.Count; i++) {
+                if(targetItem.Traits.Count > i) {
+                    traitNameFields[i].GetComponent<Localize>().Term = targetItem.Traits[i].NameKey;
+                }
+                else {
+                    traitNameFields[i].text = "";
+                }
+            }
+        }
+
+        public void SelectItem() {
+            selectionIndicator.SetActive(true);
+        }
+
+        public void UnselectItem() {
+            selectionIndicator.SetActive(false);
+        }
+    }
+}

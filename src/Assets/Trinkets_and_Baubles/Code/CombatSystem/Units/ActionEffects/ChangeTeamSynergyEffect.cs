@@ -1,0 +1,27 @@
+using CombatSystem.Units.UnitComponents;
+using CombatSystem.UI;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CombatSystem.Units.ActionEffects
+{
+    [CreateAssetMenu(menuName = "Combat/Actions/Effects/ChangeTeamSynergyEffect")]
+    public class ChangeTeamSynergyEffect : ActionEffectScriptableObject, IActionEffect
+    {
+        [SerializeField,BitMask(typeof(Synergy))] private Synergy targetSynergy;
+        public bool Additive;
+        public IEnumerator Action(GameObject Source, GameObject PrimaryTarget, List<GameObject> SecondaryTargets, System.Action OnComplete, Synthesis.Item sourceItem)
+        {
+            Team team = Source.GetComponent<TeamComponent>().OurTeam;
+            team.CurrentSynergy = targetSynergy | ((Additive) ? team.CurrentSynergy : 0);
+            OnComplete.Invoke();
+            yield return null;
+        }
+
+        public override void ModifyButton(PlayerSkillUIElement element)
+        {
+            element.SetSynergyRequired(targetSynergy);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using CombatSystem.Units.UnitComponents;
+using CombatSystem.UI;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CombatSystem.Units.ActionEffects
+{
+    [CreateAssetMenu(menuName = "Combat/Actions/Effects/FleeEffect")]
+    public class FleeEffect : ActionEffectScriptableObject, IActionEffect
+    {
+        public IEnumerator Action(GameObject Source, GameObject PrimaryTarget, List<GameObject> SecondaryTargets, System.Action OnComplete, Synthesis.Item sourceItem)
+        {
+            Source.GetComponentInParent<TurnOrderHandler>().Flee();
+            OnComplete?.Invoke();
+            yield return null;
+        }
+    }
+}

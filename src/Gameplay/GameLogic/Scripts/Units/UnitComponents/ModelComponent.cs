@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace CombatSystem.Units.UnitComponents
+{
+    public class ModelComponent : MonoBehaviour
+    {
+        private GameObject instance;
+        private void Start()
+        {
+            CombatSystem.Characters.Character character = GetComponent<CharacterComponent>().OurCharacter;
+            GameObject prefab = character.ModelPrefab;
+            if (prefab != null)
+            {
+                instance = Instantiate(prefab, transform);
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using I2.Loc;
+using UnityEngine.UI;
+
+namespace Library.Localization {
+    public class GlobalLocalize : MonoBehaviour {
+
+        private static GlobalLocalize instance;
+
+        private void Start() {
+            instance = this;
+        }
+
+        public static string Localize(string input) {
+            instance.GetComponent<Localize>().Term = input;
+            return instance.GetComponent<Text>().text;
+        }
+    }
+
+}

@@ -1,0 +1,74 @@
+using CombatSystem.Units.UnitComponents;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CombatSystem.Units.PassiveEffects
+{
+    [CreateAssetMenu(menuName = "Combat/PassiveEffects/ExtraHitsPerManaPassive")]
+    public class ExtraHitsPerManaPassive : PassiveEffect
+    {
+        [SerializeField] public float damage;
+        [SerializeField] private bool damageAsMultiplier;
+        [SerializeField] private Attack.DamageType damageType;
+        [SerializeField] private ResourceTarget resourceTarget;
+        [SerializeField] private bool manaMissing;
+        [SerializeField] private float manaPerHit;
+        [SerializeField] private bool manaAsPercentage;
+
+        public override void ApplyToUnit(GameObject Unit, Synthesis.Item item = null)
+        {
+            AttackFactoryComponent afc = Unit.GetComponent<AttackFactoryComponent>();
+            afc.PreStatScalingEvents += ApplyToAttack;
+        }
+
+        public override void RemoveFromUnit(GameObject Unit)
+        {
+            AttackFactoryComponent afc = Unit.GetComponent<AttackFactoryComponent>();
+            afc.PreStatScalingEvents -= ApplyToAttack;
+        }
+
+        private void ApplyToAttack(List<Attack> attacks, bool preview)
+        {
+            if (attacks.Count == 0)
+                return;
+
+            ManaComponent mc = attacks[0].Source.GetComponent<ManaComponent>();
+            float x = manaAsPercentage ? ((float)mc.CurrentMana / mc.CurrentMaxMana) : mc.CurrentMana;
+            if (manaMissing)
+            {
+                x = -x + (manaAsPercentage ? 1 : mc.CurrentMaxMana);
+            }
+            int count = (int)(x / manaPerHit);
+
+            float dmg = damage;
+            foreach (Attack a in attacks)
+            {
+                if (a.DoT)
+                {
+                    return;
+                }
+                if (damageAsMultiplier)
+                {
+                    dmg = 0;
+                    foreach (Attack.AttackHit hit in a.Hits)
+                    {
+                        dmg += hit.Damage;
+                    }
+                    dmg *= damage;
+                }
+                for (int i = 0; i < count; i++)
+                {
+                    Attack.AttackHit h = new Attack.AttackHit();
+                    h.Damage = dmg;
+                    h.DamageType = damageType;
+                    h.ResourceTargetType = resourceTarget;
+                    a.Hits.Add(h);
+                }
+            }
+        }
+
+        public override void ApplyItemBuff(Synthesis.Item Item)
+        {
+        }
+    }
+}
