@@ -14,6 +14,7 @@ namespace CombatSystem
             Water = 4,
             Holy = 8,
             DamageOverTime = 16,
+            True = 32,
         };
 
         [Serializable]

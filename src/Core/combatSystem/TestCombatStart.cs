@@ -9,6 +9,7 @@ namespace CombatSystem
     public class TestCombatStart : MonoBehaviour
     {
         [SerializeField] TurnOrderHandler handler;
+        [SerializeField] Encounters.EncounterObject encounter;
 
         public List<Character> PlayerCharacters;
         public List<Character> EnemyChracters;
@@ -34,7 +35,8 @@ namespace CombatSystem
 
                 handler.Players = playerTeam;
                 handler.Enemies = EnemyTeam;
-                handler.InitCombat(null);
+                handler.InitCombat(encounter);
+                handler.StartCombat();
 
                 Destroy(this);
             }

@@ -3,7 +3,6 @@ using UnityEngine;
 using Inventory.DropTables;
 using AdventureParty;
 using LevelSelect.Difficulty;
-using Synthesis.Crafting.Loot;
 using Synthesis;
 
 namespace Characters

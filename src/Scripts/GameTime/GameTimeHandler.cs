@@ -27,6 +27,7 @@ namespace GameTime {
             hours = save[0];
             days = save[1];
 
+            CurrentDateTime = new DateTime();
             CurrentDateTime.Hours = hours;
             CurrentDateTime.Days = days;
         }

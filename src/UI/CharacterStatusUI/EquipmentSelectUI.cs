@@ -26,7 +26,7 @@ namespace Characters.UI
         private void Awake()
         {
             searchBar.OnTextChange += OnSearchChange;
-            detailUI.SetUI(null);
+            detailUI.SetUI((Synthesis.Item)null);
             GetComponent<EscapeToBack>().OnEscape += Reset;
         }
 
@@ -46,7 +46,7 @@ namespace Characters.UI
             {
                 element.SetActive(false);
                 Synthesis.Item i = element.GetComponent<InventoryItemElement>().TargetInventoryItem;
-                if (i.NameKey.ToLower().Contains(search) || GlobalLocalize.Localize(i.NameKey).ToLower().Contains(search))
+                if (i == null || i.NameKey.ToLower().Contains(search) || GlobalLocalize.Localize(i.NameKey).ToLower().Contains(search))
                 {
                     element.SetActive(true);
                 } else

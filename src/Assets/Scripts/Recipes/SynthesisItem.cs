@@ -1,6 +1,5 @@
 using I2.Loc;
 using System.Collections.Generic;
-using Synthesis.Traits.UI;
 using Synthesis.Traits;
 using UnityEngine;
 using UnityEngine.UI;
@@ -139,6 +138,9 @@ namespace Synthesis.Recipes {
             BlueAmount = 0;
             YellowAmount = 0;
             PurpleAmount = 0;
+            Cost = 0;
+            CraftingValueBonus = 0;
+            BonusItems = 0;
 
             CostRemaining = MaxCost;
 

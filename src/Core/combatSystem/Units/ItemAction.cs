@@ -63,12 +63,12 @@ namespace CombatSystem.Units
             delay += turnOrderModifier;
             delay = (int)(delay * turnOrderMultiplier);
 
-            var action = animEffects.Action(Source, PrimaryTarget, OtherTargets: OtherTargets, OnFinish: delegate
+            var action = animEffects.Action(Source, PrimaryTarget, SecondaryTargets: OtherTargets, OnComplete: delegate
             {
-                var act = effects.Action(Source, PrimaryTarget, OtherTargets: OtherTargets, OnFinish: () => { OnFinish(delay); }, SourceItem: sourceItem);
+                var act = effects.Action(Source, PrimaryTarget, SecondaryTargets: OtherTargets, OnComplete: () => { OnFinish(delay); }, sourceItem: sourceItem);
 
                 Source.GetComponent<MonoBehaviour>().StartCoroutine(act);
-            }, SourceItem: sourceItem);
+            }, sourceItem: sourceItem);
 
             Source.GetComponent<MonoBehaviour>().StartCoroutine(action);
         }

@@ -78,7 +78,7 @@ namespace CombatSystem.Units
             delay += turnOrderModifier;
             delay = (int)(delay * turnOrderMultiplier);
 
-            var action = effects.Action(Source, PrimaryTarget, OtherTargets: OtherTargets, OnFinish: () => { OnFinish(delay); });
+            var action = effects.Action(Source, PrimaryTarget, SecondaryTargets: OtherTargets, OnComplete: () => { OnFinish(delay); }, sourceItem: null);
 
             Source.GetComponent<MonoBehaviour>().StartCoroutine(action);
         }

@@ -44,6 +44,7 @@ namespace CombatSystem.Units
             if (GetComponent<HealthComponent>().Dead)
             {
                 EndTurn(DefaultTurnDelay);
+                return;
             }
 
             IUnitTurnLogic[] logic = GetComponentsInChildren<IUnitTurnLogic>();

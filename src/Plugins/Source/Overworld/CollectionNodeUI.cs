@@ -70,7 +70,7 @@ namespace Overworld.UI
 
             PopulateList(currentlyAvailableItems);
 
-            detailUI.SetUI(null);
+            detailUI.SetUI((Item)null);
         }
 
         public bool IsEmpty()
@@ -94,6 +94,7 @@ namespace Overworld.UI
 
         public void ClaimAll()
         {
+            bool nothingToClaim = currentElementList.Count == 0;
             while (currentElementList.Count != 0)
             {
                 GameObject element = currentElementList[0];
@@ -102,7 +103,11 @@ namespace Overworld.UI
                 Destroy(element);
             }
 
-            Close();
+            //the last claimed element already closed the menu
+            if (nothingToClaim || !IsEmpty())
+            {
+                Close();
+            }
         }
 
         void Close()

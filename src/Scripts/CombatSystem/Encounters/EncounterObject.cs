@@ -168,7 +168,7 @@ namespace CombatSystem.Encounters
         private void Finish()
         {
             postDeathEvents?.RunEvents();
-            player.SetActive(true);
+            player?.SetActive(true);
             Destroy(gameObject);
         }
 

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Buff_Effects;
-using CombatSystem.Units.CombatStatuses;
 using CombatSystem.Units.UnitComponents;
 using UnityEngine;
 using UnityEngine.UI;

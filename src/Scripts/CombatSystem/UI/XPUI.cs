@@ -39,7 +39,7 @@ namespace CombatSystem.UI
 
         void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Return))
+            if (Input.GetKeyDown(KeyCode.Return))
             {
                 Finish();
                 Destroy(gameObject);

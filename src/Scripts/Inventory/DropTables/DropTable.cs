@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Synthesis;
-using Synthesis.Script;
 using Synthesis.Traits;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Synthesis.Traits;
-using Synthesis.Script;
 using UnityEngine.Serialization;
 
 namespace Inventory.Serialization {

@@ -9,7 +9,7 @@ namespace LevelSelect.Difficulty
         static List<DifficultyModifier> possibleWorldModifiers = new List<DifficultyModifier>();
         static DifficultyModifier worldModifier
         {
-            get => possibleStarModifiers[worldLevel];
+            get => possibleWorldModifiers[worldLevel];
         }
         static int worldLevel = 0;
         public static List<DifficultyModifier> PossibleWorldModifiers { get => possibleWorldModifiers; set => possibleWorldModifiers = value; }

@@ -24,7 +24,7 @@ namespace Synthesis.Recipes.UI {
                 quantityField.text = "x" + currentRecipe.ItemsProduced;
             }
             else {
-                itemDetailUI.SetUI(null);
+                itemDetailUI.SetUI((Item)null);
             }
 
             for(int i = 0; i < ingredientRequirements.Count; i++) {

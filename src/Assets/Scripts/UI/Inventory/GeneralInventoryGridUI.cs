@@ -29,7 +29,7 @@ namespace Inventory.UI
         private void Awake()
         {
             searchBar.OnTextChange += OnSearchChange;
-            detailUI.SetUI(null);
+            detailUI.SetUI((Item)null);
         }
 
         public void SetUI(List<Item> items, Action<InventoryItemElement> OnElementClick, Predicate<Item> IsPreSelected = null)

@@ -21,7 +21,7 @@ namespace Inventory.UI
         {
             confirmInstance = Instantiate(confirmPrefab);
 
-            confirmInstance.GetComponent<ConfirmationPopup>().SetUI("confirm.discard", OnSuccess);
+            confirmInstance.GetComponent<ConfirmationPopup>().SetUI("confirm.discard", OnSuccess, null);
 
             void OnSuccess()
             {

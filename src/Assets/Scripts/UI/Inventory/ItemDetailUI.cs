@@ -171,7 +171,7 @@ namespace Inventory.UI
 
         public void SetUI(SynthesisItem item)
         {
-            SetUI(item.MakeAResultItem());
+            SetUI(item.MakeAResultItem(null));
         }
 
         private void Update()

@@ -1,10 +1,8 @@
 using CombatSystem.Units.PassiveEffects;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
-using CombatSystem.Units.UnitComponents.StateMachines;
 using System;
 using System.Collections.Generic;
-using UI.FloatingCombatText;
 using UnityEngine;
 
 
@@ -20,6 +18,7 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
         public override void Add(GameObject target)
         {
             base.Add(target);
+            OnBuffEnd += Remove;
             Passive.ApplyToUnit(target, null);
         }
 

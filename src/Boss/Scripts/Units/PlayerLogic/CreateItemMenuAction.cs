@@ -4,7 +4,6 @@ using UnityEngine;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
 using CombatSystem.UI;
 using Synthesis;
-using Library.Collections;
 
 namespace CombatSystem.Units.PlayerLogic
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Synthesis;
-using Characters.Stats;
+using static Characters.Stats;
 
 namespace CombatSystem.Units.UnitComponents
 {

@@ -41,6 +41,8 @@ namespace CombatSystem.Units.PlayerLogic
             onClick += (GameObject a, List<GameObject> b) => { Done(); };
             currentRestriction = Restriction;
             currentlySelecting = true;
+            if (Restriction.Type == TargetRestriction.TargetType.Self)
+                onClick(gameObject, new List<GameObject>());
         }
 
         private void Update()

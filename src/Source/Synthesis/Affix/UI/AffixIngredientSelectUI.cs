@@ -48,6 +48,12 @@ namespace Synthesis.Affix.UI {
             itemDetailUI.SetUI(copy);
         }
 
+        private void Update() {
+            if (Input.GetKeyDown(KeyCode.Return)) {
+                Confirm();
+            }
+        }
+
         private void Confirm() {
             Destroy(copy);
             foreach (Item item in affixMaterials) {

@@ -17,7 +17,7 @@ namespace Synthesis.Recipes.CraftingAbilities.UI {
         [SerializeField] ItemDetailUI detailUI;
 
         public void SetUI(RecipeRequirement requirement, Action<InventoryItemElement> Callback) {
-            detailUI.SetUI(null);
+            detailUI.SetUI((Item)null);
             IngredientSelectCallback += Callback;
             PopulateList(requirement);
         }

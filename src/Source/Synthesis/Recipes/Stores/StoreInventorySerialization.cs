@@ -73,8 +73,9 @@ namespace Stores {
             byte[] storeCountBytes = new byte[4];
             file.Read(storeCountBytes, 0, storeCountBytes.Length);
             int storeCount = System.BitConverter.ToInt32(storeCountBytes, 0);
+            stores.Clear();
             for (int store = 0; store < storeCount; store++) {
-                AddStore(LoadStore(file, recipes, traits));
+                stores.Add(LoadStore(file, recipes, traits));
             }
         }
 

@@ -11,6 +11,7 @@ namespace Overworld.OnZoneEnterEvents
         public override void Run(System.Action OnFinishedCallback)
         {
             DifficultyHandler.WorldLevel = worldLevel;
+            base.Run(OnFinishedCallback);
         }
     }
 }

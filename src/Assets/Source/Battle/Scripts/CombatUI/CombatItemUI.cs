@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TMPro;
 using Inventory.UI;
 using UnityEngine;
 using Synthesis;
@@ -62,7 +61,7 @@ namespace CombatSystem.UI
                 }
             }
             PopulateList(currentlyAvailableItems);
-            detailUI.SetUI(null);
+            detailUI.SetUI((Item)null);
         }
 
         public bool CleanUp()

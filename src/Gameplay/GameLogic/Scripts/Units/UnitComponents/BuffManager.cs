@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using CombatSystem.Synthesis;
-using CombatSystem.Characters;
 using System;
 using CombatSystem.UI;
 using Library;
-using Library.Pooling;
 using Random = UnityEngine.Random;
 
 

@@ -51,6 +51,7 @@ namespace CombatSystem.Units.UnitComponents
 
             set
             {
+                OnHealthChange?.Invoke(gameObject, currentHealth, Mathf.Max(0, Mathf.Min(value, CurrentMaxHealth)));
                 currentHealth = Mathf.Min(value, CurrentMaxHealth);
                 if (currentHealth <= 0)
                 {

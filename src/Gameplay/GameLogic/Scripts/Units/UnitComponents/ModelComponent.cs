@@ -7,7 +7,7 @@ namespace CombatSystem.Units.UnitComponents
         private GameObject instance;
         private void Start()
         {
-            CombatSystem.Characters.Character character = GetComponent<CharacterComponent>().OurCharacter;
+            Characters.Character character = GetComponent<CharacterComponent>().OurCharacter;
             GameObject prefab = character.ModelPrefab;
             if (prefab != null)
             {

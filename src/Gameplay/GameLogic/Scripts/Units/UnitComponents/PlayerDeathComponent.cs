@@ -12,6 +12,7 @@ namespace CombatSystem.Units.UnitComponents
         {
             HealthComponent health = GetComponent<HealthComponent>();
             health.OnDeath += OnDeath;
+            health.OnHealthChange += (unit, oldHealth, newHealth) => { if (oldHealth <= 0 && newHealth > 0 && GetComponent<TeamComponent>().OurTeam.DeadUnitInstances.Contains(gameObject)) OnRevive(); };
         }
 
         private void OnDeath()

@@ -78,6 +78,7 @@ namespace CombatSystem.Units.UnitComponents
                 newAttack.Duration = duration;
                 newAttack.BuffMergeType = mergeType;
                 newAttack.BuffNameKey = buffNameKey;
+                newAttack.BuffDescriptionKey = buffDescriptionKey;
                 newAttack.Source = gameObject;
                 newAttack.SourceItem = sourceItem;
                 newAttack.Stats = statType;

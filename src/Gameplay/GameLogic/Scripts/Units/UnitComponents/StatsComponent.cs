@@ -1,5 +1,5 @@
 using UnityEngine;
-using CombatSystem.Characters;
+using Characters;
 using System;
 
 namespace CombatSystem.Units.UnitComponents

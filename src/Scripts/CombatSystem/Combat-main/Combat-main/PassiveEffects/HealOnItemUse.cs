@@ -61,7 +61,7 @@ namespace CombatSystem.Units.PassiveEffects
         private void OnItemUse(Item item)
         {
             float val = healAtMaxQuality * item.Quality / Item.MAXQUALITY;
-            this.unit.GetComponent<HealFactoryComponent>().CreateHeal(val, resourceTarget, Characters.Stats.Stat.None, 1, 1, null);
+            this.unit.GetComponent<ReceiveHealComponent>().ReceiveHeal(this.unit.GetComponent<HealFactoryComponent>().CreateHeal(val, resourceTarget, Characters.Stats.Stat.None, 1, 1, null, false)[0]);
         }
 
         public override void ApplyItemBuff(Synthesis.Item Item)

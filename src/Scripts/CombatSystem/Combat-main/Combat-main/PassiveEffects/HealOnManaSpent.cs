@@ -30,7 +30,7 @@ namespace CombatSystem.Units.PassiveEffects
             {
                 List<Heal> heals =
                     Unit.GetComponent<HealFactoryComponent>().CreateHeal(-delta * multiplier, ResourceTarget.Health,
-                        Characters.Stats.Stat.None, 1, 1, null);
+                        Characters.Stats.Stat.None, 1, 1, null, false);
                 
                 Unit.GetComponent<ReceiveHealComponent>().ReceiveHeal(heals[0]);
             }

@@ -26,7 +26,7 @@ namespace CombatSystem.Units.PassiveEffects
         private void OnTurn(GameObject Unit)
         {
             Unit.GetComponent<ReceiveHealComponent>().ReceiveHeal(Unit.GetComponent<HealFactoryComponent>()
-                .CreateHeal(multiplier, resourceTarget, statScaling, 1, 1, null)[0]);
+                .CreateHeal(multiplier, resourceTarget, statScaling, 1, 1, null, false)[0]);
         }
 
         public override void ApplyItemBuff(Synthesis.Item Item)

@@ -79,6 +79,7 @@ namespace CombatSystem.Units.PassiveEffects
 
         private void RemoveAll(GameObject unit)
         {
+            unit.GetComponent<BuffManager>().Remove("passive.itemsReduceDamageReceived");
             var team = unit.GetComponent<TeamComponent>().OurTeam;
             foreach (var allUnit in team.UnitInstances)
             {

@@ -38,7 +38,7 @@ namespace CombatSystem.Units.PassiveEffects
             if (toHeal != 0)
             {
                 var heals = unit.GetComponent<HealFactoryComponent>()
-                    .CreateHeal(toHeal * multiplier, ResourceTarget.Mana, Characters.Stats.Stat.None, 1, 1, null);
+                    .CreateHeal(toHeal * multiplier, ResourceTarget.Mana, Characters.Stats.Stat.None, 1, 1, null, false);
                 unit.GetComponent<ReceiveHealComponent>().ReceiveHeal(heals[0]);
             }
         }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Characters.Stats;
+using static Characters.Stats;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
 using Synthesis;
@@ -85,7 +85,7 @@ namespace CombatSystem.Units.PassiveEffects
             }
             else
             {
-                unit.GetComponent<BuffManager>().Remove(buffNameKey);
+                unit.GetComponent<BuffManager>().GetBuffsAndDebuffs().Find(b => b.BuffNameKey == buffNameKey)?.OnBuffEnd?.Invoke(unit);
             }
         }
 

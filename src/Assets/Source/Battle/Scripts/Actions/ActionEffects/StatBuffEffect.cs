@@ -84,6 +84,7 @@ namespace CombatSystem.Units.ActionEffects
             for (int i = 0; i < buffList.Count; i++)
             {
                 buffList[i].BuffDescriptionKey = buffDescriptionKey;
+                buffList[i].DurationType = durationType;
                 buffList[i].Apply(Source, targets[i]);
             }
 

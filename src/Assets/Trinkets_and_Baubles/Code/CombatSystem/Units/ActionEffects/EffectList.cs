@@ -1,5 +1,5 @@
 using CombatSystem.Units.UnitComponents;
-using CombatSystem.Units.UnitComponents.Buff;
+using static CombatSystem.Units.UnitComponents.Buff;
 using CombatSystem.UI;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Characters.Stats;
+using static Characters.Stats;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.UI;
 using Synthesis.Traits;

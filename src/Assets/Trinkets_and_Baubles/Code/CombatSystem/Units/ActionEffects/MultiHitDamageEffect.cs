@@ -1,5 +1,5 @@
-using Attack;
-using Characters.Stats;
+using static CombatSystem.Attack;
+using static Characters.Stats;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.UI;
 using Synthesis.Traits;
@@ -41,7 +41,7 @@ namespace CombatSystem.Units.ActionEffects
             {
                 targets.AddRange(SecondaryTargets);
             }
-            List<Attack.Attack> attacks = Source.GetComponent<AttackFactoryComponent>().CreateAttack(hits, scaling, targets.Count, sourceItem);
+            List<Attack> attacks = Source.GetComponent<AttackFactoryComponent>().CreateAttack(hits, scaling, targets.Count, sourceItem, false);
             if (sourceItem != null)
             {
                 foreach (Trait trait in sourceItem.InherentTraits)

@@ -1,7 +1,7 @@
 using CombatSystem.Units.UnitComponents;
-using CombatSystem.Units.UnitComponents.Buff;
+using static CombatSystem.Units.UnitComponents.Buff;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
-using Characters.Stats;
+using static Characters.Stats;
 using System.Collections.Generic;
 using UnityEngine;
 

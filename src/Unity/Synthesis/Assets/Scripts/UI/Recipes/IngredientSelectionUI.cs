@@ -18,6 +18,7 @@ namespace Synthesis.Recipes.UI
 
         private List<Item> selectedIngredients = new List<Item>();
         private Dictionary<int, int> selectedIngredientCategories = new Dictionary<int, int>();
+        private Dictionary<Item, int> selectedIngredientCategory = new Dictionary<Item, int>();
 
         private Recipe recipe;
         private int currentCategoryIndex = -1;
@@ -78,7 +79,7 @@ namespace Synthesis.Recipes.UI
         {
             recipe = target;
             SynthesisItem.Recipe = recipe;
-            ingredientDetail.SetUI(null);
+            ingredientDetail.SetUI((Item)null);
             for (int i = 0; i < toggles.Count; i++)
             {
                 if (i < recipe.Requirements.Count)
@@ -146,10 +147,11 @@ namespace Synthesis.Recipes.UI
             if (selectedIngredients.Contains(item.TargetInventoryItem))
             {
                 selectedIngredients.Remove(item.TargetInventoryItem);
-                selectedIngredientCategories[currentCategoryIndex]--;
+                int category = selectedIngredientCategory[item.TargetInventoryItem];
+                selectedIngredientCategories[category]--;
                 synthesisItem.Ingredients.Remove(item.TargetInventoryItem);
                 item.Toggle();
-                toggles[currentCategoryIndex].UpdateText(selectedIngredientCategories[currentCategoryIndex], recipe.Requirements[currentCategoryIndex].Quantity);
+                toggles[category].UpdateText(selectedIngredientCategories[category], recipe.Requirements[category].Quantity);
                 return;
             }
             if (selectedIngredientCategories.ContainsKey(currentCategoryIndex) && selectedIngredientCategories[currentCategoryIndex] == recipe.Requirements[currentCategoryIndex].Quantity)
@@ -158,6 +160,7 @@ namespace Synthesis.Recipes.UI
             selectedIngredientCategories[currentCategoryIndex]++;
             toggles[currentCategoryIndex].UpdateText(selectedIngredientCategories[currentCategoryIndex], recipe.Requirements[currentCategoryIndex].Quantity);
             selectedIngredients.Add(item.TargetInventoryItem);
+            selectedIngredientCategory[item.TargetInventoryItem] = currentCategoryIndex;
             SynthesisItem.Ingredients.Add(item.TargetInventoryItem);
 
 

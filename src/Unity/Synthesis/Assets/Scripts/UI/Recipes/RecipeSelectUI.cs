@@ -5,7 +5,6 @@ using Synthesis.Recipes.UI;
 using Unlocks;
 using Library.UI;
 using UnityEngine.UI;
-using Item = Inventory.Item;
 namespace Synthesis.Recipes.UI
 {
     public class RecipeSelectUI : MonoBehaviour

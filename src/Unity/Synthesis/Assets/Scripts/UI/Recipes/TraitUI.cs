@@ -4,7 +4,6 @@ using Synthesis.Traits;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Item = Inventory.Item;
 
 namespace Synthesis.Recipes.UI
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
-using Characters.Stats;
+using static Characters.Stats;
 using Synthesis;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using System;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
-using Characters.Stats;
+using static Characters.Stats;
 using Synthesis;
 using UnityEngine;
 

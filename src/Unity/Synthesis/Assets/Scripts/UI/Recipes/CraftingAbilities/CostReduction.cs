@@ -11,7 +11,7 @@ namespace Synthesis.Recipes.CraftingAbilities
         public override void ApplyCraftingAbility(SynthesisItem item, CraftingSynergyUI synergyUI)
         {
             base.ApplyCraftingAbility(item, synergyUI);
-            item.Cost -= amount;
+            item.Cost += amount;
         }
     }
 

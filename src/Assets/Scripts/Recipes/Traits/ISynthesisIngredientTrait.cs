@@ -1,0 +1,13 @@
+namespace Synthesis.Traits
+{
+    /// <summary>
+    /// A trait that, on an ingredient, changes the item crafted from it.
+    /// </summary>
+    public interface ISynthesisIngredientTrait
+    {
+        /// <summary>
+        /// Changes the crafted item.
+        /// </summary>
+        void ModifySynthesisItem(Item item);
+    }
+}

@@ -1,0 +1,13 @@
+namespace CombatSystem.Units
+{
+    /// <summary>
+    /// What decides a unit's turn (player menu or enemy logic). Its turn ends through <see cref="UnitTurnTakingInterface.EndTurn(int)"/>.
+    /// </summary>
+    public interface IUnitTurnLogic
+    {
+        /// <summary>
+        /// Called when the unit's turn starts.
+        /// </summary>
+        void StartTurn();
+    }
+}
