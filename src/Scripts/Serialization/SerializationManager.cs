@@ -182,7 +182,7 @@ namespace Serialization
             saveFiles.Clear();
 
             DirectoryInfo directoryInfo = new DirectoryInfo(Application.streamingAssetsPath + "/SaveFiles/");
-            List<FileInfo> infos = directoryInfo.GetFiles("*.fssav").ToList();
+            List<FileInfo> infos = directoryInfo.GetFiles("*.fssav").OrderBy(info => info.Name).ToList();
             foreach (FileInfo info in infos)
             {
                 ConvertInfoToSave(info);
