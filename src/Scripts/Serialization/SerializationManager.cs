@@ -73,6 +73,7 @@ namespace Serialization
             foreach (Item item in itemsToAdd)
             {
                 Item newItem = Instantiate(item);
+                newItem.ApplyTraits();
                 inv.ItemsInInventory.Add(newItem);
             }
         }
