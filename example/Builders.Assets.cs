@@ -142,7 +142,8 @@ namespace Example
             return e;
         }
 
-        static Recipe.InherentTraitOption Inherent(Item.CraftingType colour, List<int> thresholds, List<Trait> results)
+        /// <summary>An inherent-trait option of a recipe: a colour, its value thresholds and the trait each gives.</summary>
+        public static Recipe.InherentTraitOption Inherent(Item.CraftingType colour, List<int> thresholds, List<Trait> results)
         {
             var o = new Recipe.InherentTraitOption();
             Set(o, "requiredCraftingType", colour);

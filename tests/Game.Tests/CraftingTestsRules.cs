@@ -70,15 +70,6 @@ namespace Game.Tests
             Assert.Equal(Item.MAXQUALITY, made.Quality);
         }
 
-        static Recipe.InherentTraitOption Inherent(Item.CraftingType colour, List<int> thresholds, List<Trait> results)
-        {
-            var o = new Recipe.InherentTraitOption();
-            Set(o, "requiredCraftingType", colour);
-            Set(o, "valueThresholds", thresholds);
-            Set(o, "inherentResults", results);
-            return o;
-        }
-
         /// <summary>Each crafting ability on the stack (after a herb: red 12, an ore: blue 15 and a purple gel: 8) and what it changes.</summary>
         [Theory]
         [InlineData("AddOtherColor", "redBoost", 5, "red", 17)]
