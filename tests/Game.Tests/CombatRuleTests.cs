@@ -55,6 +55,27 @@ namespace Game.Tests
             Assert.Equal(slimeTurns, turns);
         }
 
+        [Fact]
+        public void ADeadUnitsTurnEndsOnce()
+        {
+            StartTown();
+            AdventureParty.PlayerParty.Instance.SetSlot(1, Assets.MageMember);
+            StartBattle(false);
+            GameObject mage = Handler.Players.UnitInstances[1];
+            mage.GetComponent<HealthComponent>().CurrentHealth = 0;
+            int starts = 0, ends = 0;
+            mage.GetComponent<UnitTurnTakingInterface>().OnTurnStart += u => starts++;
+            mage.GetComponent<UnitTurnTakingInterface>().OnTurnEnd += u => ends++;
+            for (int i = 0; i < 3; i++)
+            {
+                WaitForTurn(Hero);
+                Buttons(Hero).AttackButton.onClick.Invoke();
+                ClickUnit(Slime);
+            }
+            Assert.True(starts > 0);
+            Assert.Equal(starts, ends);
+        }
+
         [Theory]
         [InlineData(DamageType.Physical, 100, true, 5, 106)]
         [InlineData(DamageType.Fire, 100, true, 5, 106)]

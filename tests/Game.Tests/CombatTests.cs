@@ -420,6 +420,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void C14_EscapeOnTheXpScreenFinishesItOnce()
+        {
+            StartBattle();
+            Slime.GetComponent<HealthComponent>().CurrentHealth = 1;
+            FightToEnd();
+            Press(KeyCode.Escape, 1);
+            Assert.Empty(FindAll<Overworld.UI.CollectionNodeUI>());
+            Press(KeyCode.Return, 1);
+
+            Assert.Single(FindAll<Overworld.UI.CollectionNodeUI>());
+            Assert.Equal(120, AdventureParty.Currencies.Money);
+        }
+
+        [Fact]
         public void C15_WhenAllPlayersDieTheTownIsLoaded()
         {
             StartBattle();
