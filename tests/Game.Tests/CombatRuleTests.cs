@@ -254,8 +254,16 @@ namespace Game.Tests
             [nameof(HealOnItemUse)] = (() => Asset<HealOnItemUse>("p", ("healAtMaxQuality", 100f)), false, (h, s) => HealthAfter(h, () => Run(Damage(10, DamageType.Physical), h, s, null, Potion)), 1),
             [nameof(ItemsReduceDamageReceived)] = (() => Asset<ItemsReduceDamageReceived>("p", ("reductionAtMaxQuality", 0.5f)), false, (h, s) =>
             {
+                float plain = Hit(s, h);
                 Run(Damage(10, DamageType.Physical), h, s, null, Potion);
-                return Lost(s, h, Damage(10, DamageType.Physical));
+                float reduced = Hit(s, h);
+                for (int use = 0; use < 2; use++)  // the reduction ends with the turn, also after a second item use
+                {
+                    TurnStarts(h);
+                    Assert.Equal(plain, Hit(s, h));
+                    Run(Damage(10, DamageType.Physical), h, s, null, Potion);
+                }
+                return reduced;
             }, -1),
             [nameof(ManaOnDamageTaken)] = (() => Asset<ManaOnDamageTaken>("p", ("multiplier", 1f)), false, (h, s) =>
             {
@@ -263,8 +271,13 @@ namespace Game.Tests
                 Lost(s, h, Damage(10, DamageType.Physical));
                 return h.GetComponent<ManaComponent>().CurrentMana;
             }, 1),
-            [nameof(StatBuffOnDamageTaken)] = (() => Asset<StatBuffOnDamageTaken>("p", ("statsToBuff", Stat.defense), ("multiplier", 1f), ("buffNameKey", "buff.hurt")), false,
-                (h, s) => { Lost(s, h, Damage(10, DamageType.Physical)); return Defense(h); }, 1),
+            [nameof(StatBuffOnDamageTaken)] = (() => Asset<StatBuffOnDamageTaken>("p", ("statsToBuff", Stat.defense), ("multiplier", 1f), ("buffNameKey", "buff.hurt"),
+                ("buffDescriptionKey", "buff.hurt.text")), false, (h, s) =>
+                {
+                    Lost(s, h, Damage(10, DamageType.Physical));
+                    Assert.All(h.GetComponent<BuffManager>().GetBuffsAndDebuffs(), b => Assert.Equal("buff.hurt.text", b.BuffDescriptionKey));
+                    return Defense(h);
+                }, 1),
             [nameof(StatBuffAtDamageOrManaThreshold)] = (() => Asset<StatBuffAtDamageOrManaThreshold>("p", ("statsToBuff", Stat.attack), ("amount", 10f), ("minimumPercent", 0),
                 ("maximumPercent", 50), ("buffNameKey", "buff.low")), false, (h, s) => { Tough(h).CurrentHealth = 1000; return Attack(h); }, 1),
         };

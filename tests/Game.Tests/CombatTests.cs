@@ -412,8 +412,11 @@ namespace Game.Tests
             var loot = Children(Peek<Transform>(Find<Overworld.UI.CollectionNodeUI>(), "ingredientElementParent")).Select(e => e.GetComponent<Inventory.UI.InventoryItemElement>().TargetInventoryItem).ToList();
             Assert.NotEmpty(loot);
             Assert.Equal(120, AdventureParty.Currencies.Money);
+            int closes = 0;
+            Find<Overworld.UI.CollectionNodeUI>().GetComponent<Library.UI.EscapeToBack>().OnEscape += () => closes++;
             Press(KeyCode.Return, 2);
 
+            Assert.Equal(1, closes);  // claiming the last item closes the menu: Claim All must not close it again
             Assert.True(Town.Player.activeSelf);
             Assert.True(Unlocks.UnlockManager.Unlocked("battle.won"));
             Assert.All(loot, i => Assert.Contains(i, Inventory.InventoryObject.Instance.ItemsInInventory));

@@ -137,10 +137,22 @@ namespace Game.Tests
             Assert.Equal("item.herb", Term(Peek<Text>(Peek<ItemDetailUI>(ui, "ingredientDetail"), "nameField")));
             Assert.Equal("12", Shown(Peek<Text>(Peek<SynthesisItemPreviewUI>(ui, "targetItemPreview"), "redAmountField")));
 
+            Item chosen = ItemOf(herb);
             ClickOn(herb);
             Assert.Equal("1/1", Shown(Peek<Text>(tabs[0], "requirementText")));
             Assert.All(Listed(ui, "ingredientElementParent"), e => Assert.Equal("item.ore", ItemOf(e).NameKey));
             Assert.Null(Find<CraftingSynergyUI>());
+
+            // Deselected from the ore tab (it fits both), the herb lowers its own tab's count, not the one on view
+            Set(chosen, "materialTypes", Item.MaterialType.Plant | Item.MaterialType.Mineral);
+            tabs[1].GetComponentInChildren<Toggle>().isOn = true;
+            ClickOn(Listed(ui, "ingredientElementParent").Single(e => ItemOf(e) == chosen));
+            Assert.Equal(("0/1", "0/1"), (Shown(Peek<Text>(tabs[0], "requirementText")), Shown(Peek<Text>(tabs[1], "requirementText"))));
+            Set(chosen, "materialTypes", Item.MaterialType.Plant);
+            Toggle herbTab = tabs[0].GetComponentInChildren<Toggle>();
+            herbTab.isOn = false;
+            herbTab.isOn = true;
+            ClickOn(Listed(ui, "ingredientElementParent")[0]);
             ClickOn(Listed(ui, "ingredientElementParent")[0]);
             Assert.Equal(new[] { "item.herb", "item.ore" }, Find<CraftingSynergyUI>().CurrentItem.Ingredients.Select(i => i.NameKey));
         }
@@ -423,6 +435,9 @@ namespace Game.Tests
             Host.Frame();
             select = Find<Characters.UI.EquipmentSelectUI>();
             Assert.Equal(new Item[] { better, null }, Listed(select, "itemParent").Select(ItemOf));
+            Search(Peek<SearchBar>(select, "searchBar"), "herb");
+            Assert.Equal(new Item[] { null }, Listed(select, "itemParent").Select(ItemOf));
+            Search(Peek<SearchBar>(select, "searchBar"), "");
             Listed(select, "itemParent")[0].GetComponent<OnHoverGeneric>().OnPointerEnter(null);
             Host.Frame();
             Assert.Equal((20 + better.FullBonusAttack).ToString(), Shown(Peek<Text>(status, "attackText")));
