@@ -51,6 +51,7 @@ namespace Game.Tests
             PlayerParty.Instance.SetSlot(2, null);
             Assets.MageMember.Unlocked = false;
             UnlockManager.Unlock("battle.won");
+            UnlockManager.Unlock("unlisted.key");
             Currencies.Money = 3;
             DifficultyHandler.StarLevel = 1;
             DifficultyHandler.WorldLevel = 0;
@@ -75,6 +76,7 @@ namespace Game.Tests
                 Assert.Equal(new[] { Assets.HeroMember, null, null }, PlayerParty.Instance.ActiveCharacters);
                 Assert.Empty(PlayerParty.Instance.InactiveCharacters);
                 Assert.True(UnlockManager.Unlocked("battle.won"));
+                Assert.False(UnlockManager.Unlocked("unlisted.key"));
                 Assert.Equal(3f, Currencies.Money);
                 Assert.Equal((0, 1), (DifficultyHandler.WorldLevel, DifficultyHandler.StarLevel));
                 Assert.Equal(5, InventoryObject.Instance.ItemsInInventory.Count);

@@ -32,14 +32,18 @@ namespace Unlocks
         }
 
         /// <summary>
-        /// Format: count, then the index of each unlocked key in the UnlockList
+        /// Format: count, then the index of each unlocked key in the UnlockList; unlisted keys are not saved
         /// </summary>
         public static void Save(FileStream file)
         {
             List<int> data = new List<int>();
             foreach (string key in unlockedKeys)
             {
-                data.Add(unlockList.GetIndexFromKey(key));
+                //A key the list doesn't hold has no index to save under
+                if (unlockList.GetIndexFromKey(key) >= 0)
+                {
+                    data.Add(unlockList.GetIndexFromKey(key));
+                }
             }
             data.Insert(0, data.Count);
 
