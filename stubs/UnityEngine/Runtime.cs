@@ -260,9 +260,10 @@ namespace UnityEngine
                     Call(c, "Start");
                 }
             }
-            foreach (Component c in ComponentSnapshot())
+            // As in Unity, a behaviour enabled during the Update pass gets its first Update next frame.
+            foreach (Component c in ComponentSnapshot().FindAll(c => c.started && ShouldBeEnabled(c)))
             {
-                if (c.started && ShouldBeEnabled(c))
+                if (ShouldBeEnabled(c))
                 {
                     Call(c, "Update");
                 }

@@ -197,6 +197,14 @@ namespace Game.Tests
         {
             StartBattle();
             var potion = (Synthesis.CombatConsumableItem)Inventory.InventoryObject.Instance.ItemsInInventory.Single(i => i is Synthesis.CombatConsumableItem);
+            Buttons(Hero).ItemsButton.onClick.Invoke();
+            Host.Frame();
+            Children(Peek<Transform>(Find<CombatItemUI>(), "ingredientElementParent")).Single().GetComponent<Inventory.UI.InventoryItemElement>().Button.onClick.Invoke();
+            Press(KeyCode.Escape, 1);
+            Assert.True(Find<CombatItemUI>().gameObject.activeSelf);
+            Press(KeyCode.Escape, 1);
+            Assert.Null(Find<CombatItemUI>());
+            Assert.True(Menu(Hero).activeSelf);
             UsePotion();
             Assert.Equal(1, potion.Uses);
             Assert.Contains(potion, Inventory.InventoryObject.Instance.ItemsInInventory);
@@ -230,6 +238,12 @@ namespace Game.Tests
             Assert.False(PlayerTargetting.CurrentlySelecting);
             Assert.True(Menu(Hero).activeSelf);
             Assert.Equal(40, Slime.GetComponent<HealthComponent>().CurrentHealth);
+
+            Slime.GetComponent<HealthComponent>().CurrentHealth = 28;
+            OpenSkills(Hero)[1].Button.onClick.Invoke();
+            ClickUnit(Slime);
+            Assert.True(PlayerTargetting.CurrentlySelecting);
+            Assert.Equal((28, 30), (Slime.GetComponent<HealthComponent>().CurrentHealth, Hero.GetComponent<ManaComponent>().CurrentMana));
         }
 
         [Fact]

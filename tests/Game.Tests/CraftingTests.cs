@@ -469,6 +469,7 @@ namespace Game.Tests
         {
             Begin();
             Currencies.Money = 200;
+            GeneralStore.storeItems.Insert(0, new Stores.Store.StoreItem { item = Assets.Sword, count = 0 });
             Stores.UI.StoreUI store = OpenStore();
             Host.Frame();
             Assert.Equal(4, Listed(Peek<GeneralInventoryGridUI>(store, "shopGrid"), "itemParent").Count);
@@ -482,7 +483,8 @@ namespace Game.Tests
             Press(KeyCode.Return, 1);
             Confirm();
             Assert.Null(Find<Stores.UI.StoreUI>());
-            Assert.Equal((128f, 1, herbs - 1, 0, 3), (Currencies.Money, Count("item.sword"), Count("item.herb"), Stock("item.sword"), Stock("item.potion")));
+            Assert.Equal((128f, 1, herbs - 1, 3), (Currencies.Money, Count("item.sword"), Count("item.herb"), Stock("item.potion")));
+            Assert.All(GeneralStore.storeItems, s => Assert.Equal(s.item.NameKey == "item.potion" ? 3 : 0, s.count));
         }
 
         [Fact]

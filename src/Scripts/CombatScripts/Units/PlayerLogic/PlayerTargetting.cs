@@ -182,6 +182,7 @@ namespace CombatSystem.Units.PlayerLogic
                 return true;
             }
             if (currentRestriction.Type == TargetRestriction.TargetType.AllAllies ||
+                    currentRestriction.Type == TargetRestriction.TargetType.SingleAlly ||
                     currentRestriction.Type == TargetRestriction.TargetType.Self)
             {
                 return false;

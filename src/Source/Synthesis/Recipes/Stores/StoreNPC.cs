@@ -51,8 +51,9 @@ namespace Stores {
         private void RemoveItemsFromInventory(List<Item> items) {
             foreach (Item item in items) {
                 foreach (var storeItem in Store.storeItems) {
-                    if (item.IsEquivalent(storeItem.item)) {
+                    if (storeItem.count > 0 && item.IsEquivalent(storeItem.item)) {
                         storeItem.count--;
+                        break;
                     }
                 }
             }

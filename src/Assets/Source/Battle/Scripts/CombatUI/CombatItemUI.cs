@@ -68,6 +68,15 @@ namespace CombatSystem.UI
         {
             return currentlyAvailableItems.Count == 0;
         }
+        private void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                OnUndo?.Invoke();
+                Destroy(gameObject);
+            }
+        }
+
         #region private Methods
         private void OnElementClick(InventoryItemElement item)
         {
