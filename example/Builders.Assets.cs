@@ -209,7 +209,6 @@ namespace Example
                 ("uses", 2), ("inherentTraits", L<Trait>(a.Healing)));
             Set(a.Potion.Action, "target", Target(TargetRestriction.TargetType.SingleAlly));
             Set(a.Potion.Action, "animEffects", Effects(Asset<NullEffect>("Null")));
-            a.Potion.ApplyTraits();
             a.Sword = MakeItem<Equipment>("item.sword", Item.MaterialType.Mineral, Item.MaterialType2.Metal, Item.CraftingType.Blue, 20, 8, 60,
                 ("category", Equipment.EquipmentCategory.Weapon), ("baseBonusAttack", 5), ("baseBonusSpeed", 2), ("traits", L<Trait>(a.Sharp)));
 

@@ -107,7 +107,7 @@ namespace Example
             Add<GameEventHandler>(t.ZoneEvents, ("triggerKey", sceneName), ("runOnStart", true), ("zoneEvents", L<ZoneEvent>(
                 ZoneEvent<CharacterUnlockEvent>("mageJoins", L("default"), L("mage.joined"), L("mage.joined"), 2, ("partyMember", a.MageMember)),
                 ZoneEvent<CutsceneOnZoneEvent>("intro", L("default"), L("intro.seen"), L("intro.seen"), 1, ("cutscene", a.Intro), ("cutscenePrefab", p.DialogUI)),
-                ZoneEvent<SetWorldLevelEvent>("worldLevel", L("default"), L<string>(), L("world.set"), 0, ("worldLevel", 1)))));
+                ZoneEvent<SetWorldLevelEvent>("worldLevel", L("default"), L("world.set"), L("world.set"), 0, ("worldLevel", 1)))));
 
             t.Respawner = Root("BushRespawner", -5, 5);
             Add<SimpleRespawner>(t.Respawner, ("prefab", p.Bush), ("respawnTime", 30f), ("waitTillDestroyed", true), ("spawnOnAwake", true));

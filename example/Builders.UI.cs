@@ -133,7 +133,7 @@ namespace Example
             Add<OverworldInteractableMenuButton>(p.MenuButton, ("button", menuButton), ("text", menuButton.transform.GetChild(0).GetComponent<I2.Loc.Localize>()));
             p.InteractableMenu = MakeMenu("InteractableMenu");
             Add<OverworldInteractableMenu>(p.InteractableMenu, ("buttonPrefab", p.MenuButton), ("buttonParent", Obj("Buttons", p.InteractableMenu.transform).transform));
-            p.CollectionNodeUI = MakeMenu("CollectionNodeUI");
+            p.CollectionNodeUI = MakeMenu("CollectionNodeUI", null, true);
             Add<CollectionNodeUI>(p.CollectionNodeUI, ("ingredientElementParent", Obj("Items", p.CollectionNodeUI.transform).transform),
                 ("ingredientListElementPrefab", p.ItemElement), ("detailUI", MakeItemDetail(p.CollectionNodeUI.transform, a)),
                 ("claimAllButton", MakeButton(p.CollectionNodeUI.transform, "ClaimAll")));
@@ -305,8 +305,9 @@ namespace Example
                 ("equipmentSelectParent", c), ("equipmentSelectUIPrefab", p.EquipmentSelectUI), ("pageField", MakeText(c, "Page")),
                 ("friendshipLevelIcons", L(MakeImage(c, "Friend0"), MakeImage(c, "Friend1"), MakeImage(c, "Friend2"))));
             p.StatusUI = MakeMenu("StatusUI");
-            Add<StatusUI>(p.StatusUI, ("characterStatusUIPrefab", p.CharacterStatusUI),
-                ("characterIcons", L(MakeCharacterIcon(p.StatusUI.transform, "Icon0"), MakeCharacterIcon(p.StatusUI.transform, "Icon1"), MakeCharacterIcon(p.StatusUI.transform, "Icon2"))));
+            var icons = new List<CharacterIcon>();
+            for (int i = 0; i < AdventureParty.PlayerParty.PARTYSIZE + a.PartyMembers.Count; i++) icons.Add(MakeCharacterIcon(p.StatusUI.transform, "Icon" + i));
+            Add<StatusUI>(p.StatusUI, ("characterStatusUIPrefab", p.CharacterStatusUI), ("characterIcons", icons));
 
             // Level select and difficulty, pause menu
             p.DifficultySelectUI = MakeMenu("DifficultySelectUI");

@@ -143,9 +143,19 @@ namespace Example
             Peek<SaveFileElement>(Find<SaveLoadGameUI>(), "newSaveElement").GetComponentInChildren<Button>().onClick.Invoke();
             Host.Frame();
             Console.WriteLine("Save files: " + string.Join(", ", Directory.GetFiles(Path.Combine(dir, "SaveFiles")).Select(Path.GetFileName).OrderBy(n => n)));
-            InventoryObject.Instance.ItemsInInventory.Clear();
-            AdventureParty.Currencies.Money = 0;
-            Console.WriteLine("(the host empties the inventory and purse before loading)");
+            MenuButton("menu.exit");
+            Press(KeyCode.Escape, 1);  // pause menu
+            Peek<Button>(Find<PauseMenu>(), "inventoryButton").onClick.Invoke();
+            Host.Frame();
+            GameObject discard = Children(Peek<Transform>(Peek<GeneralInventoryGridUI>(Find<InventoryCanvas>(), "grid"), "itemParent"))
+                .First(e => e.GetComponent<InventoryItemElement>().TargetInventoryItem.NameKey == "item.sword");
+            discard.GetComponentInChildren<Button>().onClick.Invoke();
+            Host.Frame();
+            Console.WriteLine("Discards item.sword from the inventory: " + Peek<Text>(Find<ConfirmationPopup>(), "textField").text + " Yes");
+            Peek<Button>(Find<ConfirmationPopup>(), "yesButton").onClick.Invoke();
+            Press(KeyCode.Escape, 2);  // close the inventory and the pause menu
+            State();
+            Click(town.Inn.transform.position);
             MenuButton("button.load");
             SaveFileElement latest = Children(Peek<Transform>(Find<SaveLoadGameUI>(), "contentParent"))[0].GetComponent<SaveFileElement>();
             Console.WriteLine("Loads " + Peek<Text>(latest, "nameField").text);

@@ -391,11 +391,10 @@ namespace Game.Tests
         public void S10_StatusListsThePartyAndShowsStatsSlotsSkillsAndPassives()
         {
             Begin();
-            PlayerParty.Instance.SetSlot(1, Assets.MageMember);
             Characters.UI.CharacterStatusUI status = OpenHeroStatus();
             var icons = Peek<List<Characters.UI.CharacterIcon>>(Find<Characters.UI.StatusUI>(), "characterIcons");
-            Assert.Equal(new[] { true, true, false }, icons.Select(i => i.gameObject.activeSelf));
-            Assert.Equal(Assets.MageMember.FaceIcon, Peek<Image>(icons[1], "icon").sprite);
+            Assert.Equal(new[] { true, false, false, true, false }, icons.Select(i => i.gameObject.activeSelf));
+            Assert.Equal(Assets.MageMember.FaceIcon, Peek<Image>(icons[3], "icon").sprite);
 
             Host.Frame();
             Assert.Equal("char.hero", Term(Peek<Text>(status, "nameField")));

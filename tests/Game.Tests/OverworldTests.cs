@@ -80,9 +80,15 @@ namespace Game.Tests
             List<GameObject> offered = Children(Peek<Transform>(ui, "ingredientElementParent"));
             Assert.InRange(offered.Count, 3, 4);  // 2..3 drops, x1.5 by the hero's plant boost
 
+            List<Item> rest = offered.Skip(1).Select(e => e.GetComponent<InventoryItemElement>().TargetInventoryItem).ToList();
             offered[0].GetComponent<InventoryItemElement>().Button.onClick.Invoke();
             Host.Frame();
             Assert.Equal(items + 1, InventoryObject.Instance.ItemsInInventory.Count);
+            Press(KeyCode.Escape, 1);
+            Assert.False(ui.gameObject.activeSelf);
+            Click(t.Node.transform.position);
+            Assert.True(ui.gameObject.activeSelf);
+            Assert.Equal(rest, Children(Peek<Transform>(ui, "ingredientElementParent")).Select(e => e.GetComponent<InventoryItemElement>().TargetInventoryItem));
             Peek<Button>(ui, "claimAllButton").onClick.Invoke();
             Host.Frames(2);
             Assert.Equal(items + offered.Count, InventoryObject.Instance.ItemsInInventory.Count);
@@ -227,6 +233,7 @@ namespace Game.Tests
             Assets.Mage.Level = 3;
             GameTimeHandler.CurrentDateTime.Hours += 26;
             LevelSelect.Difficulty.DifficultyHandler.StarLevel = 2;
+            LevelSelect.Difficulty.DifficultyHandler.WorldLevel = 2;
             int hours = Hours;
 
             var listed = OpenSaveList("button.save");
@@ -264,7 +271,7 @@ namespace Game.Tests
             Assert.True(Assets.MageMember.Unlocked);
             Assert.True(UnlockManager.Unlocked("intro.seen") && UnlockManager.Unlocked("default"));
             Assert.Equal(hours, Hours);
-            Assert.Equal((1, 2), (LevelSelect.Difficulty.DifficultyHandler.WorldLevel, LevelSelect.Difficulty.DifficultyHandler.StarLevel));
+            Assert.Equal((2, 2), (LevelSelect.Difficulty.DifficultyHandler.WorldLevel, LevelSelect.Difficulty.DifficultyHandler.StarLevel));
             Assert.NotSame(t, Town);
 
             // quitting saves to the loaded file; the next start loads it
