@@ -64,8 +64,8 @@ namespace AdventureParty
             }
         }
 
-        public AdventureInventory AdventureInventory { get => adventureInventory; set => adventureInventory = value; }
-        public int PlayerCraftingLevel { get => playerCraftingLevel; set => playerCraftingLevel = value; }
+        public AdventureInventory AdventureInventory { get => adventureInventory; }
+        public int PlayerCraftingLevel { get => playerCraftingLevel; }
 
         /// <summary>
         /// Sets the roster of every member the party can have
@@ -120,9 +120,6 @@ namespace AdventureParty
             return dropCount;
         }
 
-        /// <summary>
-        /// Whether any member wears the item
-        /// </summary>
         public bool ItemIsEquipped(Item item)
         {
             foreach (AdventurePartyMember member in members)

@@ -30,11 +30,6 @@ namespace UnityEngine
             return keysDown.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return keysDown.Contains(key);
-        }
-
         public static bool GetMouseButton(int button)
         {
             return mouseHeld.Contains(button);
@@ -81,17 +76,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Key names (the ones the game reads, plus letters and digits).</summary>
+    /// <summary>Key names (the ones the game reads and the host presses).</summary>
     public enum KeyCode
     {
-        None,
-        Backspace,
         Tab,
         Return,
         Escape,
         Space,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow, DownArrow, RightArrow, LeftArrow
+        B,
+        M
     }
 }

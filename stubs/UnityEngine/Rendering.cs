@@ -49,16 +49,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        private bool stopped;
-
-        public bool isPlaying
-        {
-            get { return !stopped; }
-        }
-
         public void Stop()
         {
-            stopped = true;
         }
     }
 

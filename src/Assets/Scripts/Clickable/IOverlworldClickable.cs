@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Overworld.TopDownCharacterControls.Clickables
 {
-    /// <summary>
-    /// Something in the overworld that the player can click on
-    /// </summary>
     public interface IOverlworldClickable
     {
         /// <summary>

@@ -13,14 +13,8 @@ namespace Synthesis
     [CreateAssetMenu(menuName = "Synthesis/Item")]
     public class Item : ScriptableObject
     {
-        /// <summary>
-        /// The highest quality an item can have.
-        /// </summary>
         public const int MAXQUALITY = 100;
 
-        /// <summary>
-        /// What kind of material an item is.
-        /// </summary>
         [Flags]
         public enum MaterialType
         {
@@ -30,9 +24,6 @@ namespace Synthesis
             Liquid = 8,
         }
 
-        /// <summary>
-        /// A second kind of material an item is.
-        /// </summary>
         [Flags]
         public enum MaterialType2
         {

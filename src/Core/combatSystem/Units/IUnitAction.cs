@@ -12,9 +12,6 @@ namespace CombatSystem.Units
     /// </summary>
     public interface IUnitAction
     {
-        /// <summary>
-        /// Whether the unit can use this action now.
-        /// </summary>
         bool IsUsable(GameObject unit);
 
         /// <summary>

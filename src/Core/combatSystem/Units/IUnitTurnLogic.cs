@@ -5,9 +5,6 @@ namespace CombatSystem.Units
     /// </summary>
     public interface IUnitTurnLogic
     {
-        /// <summary>
-        /// Called when the unit's turn starts.
-        /// </summary>
         void StartTurn();
     }
 }

@@ -7,9 +7,6 @@ namespace Synthesis.Traits
     /// </summary>
     public interface IItemAttackModifyingTrait
     {
-        /// <summary>
-        /// Changes the attacks the item makes.
-        /// </summary>
         void ModifyAttacks(List<CombatSystem.Attack> attacks);
     }
 }

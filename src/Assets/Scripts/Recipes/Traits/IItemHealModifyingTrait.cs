@@ -7,9 +7,6 @@ namespace Synthesis.Traits
     /// </summary>
     public interface IItemHealModifyingTrait
     {
-        /// <summary>
-        /// Changes the heals the item makes.
-        /// </summary>
         void ModifyHeals(List<CombatSystem.Heal> heals);
     }
 }

@@ -8,9 +8,6 @@ namespace Synthesis.Traits
     /// </summary>
     public interface IItemStatBuffModifyingTrait
     {
-        /// <summary>
-        /// Changes the stat buffs the item makes.
-        /// </summary>
         void ModifyBuffs(List<StatBuff> buffs);
     }
 }

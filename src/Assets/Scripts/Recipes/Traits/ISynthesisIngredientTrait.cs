@@ -5,9 +5,6 @@ namespace Synthesis.Traits
     /// </summary>
     public interface ISynthesisIngredientTrait
     {
-        /// <summary>
-        /// Changes the crafted item.
-        /// </summary>
         void ModifySynthesisItem(Item item);
     }
 }

@@ -5,9 +5,6 @@ namespace Synthesis.Traits
     /// </summary>
     public interface ISynthesisTimeTrait
     {
-        /// <summary>
-        /// Changes the item carrying this trait.
-        /// </summary>
         void ModifyItem(Item item);
     }
 }

@@ -13,24 +13,9 @@ namespace CombatSystem.UI
         [SerializeField] private Button itemsButton;
         [SerializeField] private Button runButton;
 
-        /// <summary>
-        /// The Attack button.
-        /// </summary>
         public Button AttackButton { get => attackButton; }
-
-        /// <summary>
-        /// The Skills button.
-        /// </summary>
         public Button SkillsButton { get => skillsButton; }
-
-        /// <summary>
-        /// The Items button.
-        /// </summary>
         public Button ItemsButton { get => itemsButton; }
-
-        /// <summary>
-        /// The Run button.
-        /// </summary>
         public Button RunButton { get => runButton; }
     }
 }
