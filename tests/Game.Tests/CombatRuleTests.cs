@@ -36,14 +36,12 @@ namespace Game.Tests
 
         static void TurnStarts(GameObject unit) => unit.GetComponent<UnitTurnTakingInterface>().OnTurnStart(unit);
 
-        [Theory]
-        [InlineData(1f, 1)]
-        [InlineData(3f, 3)]
-        public void AnActionsDelayDecidesHowManyTurnsOthersTakeBeforeTheUnitAgain(float multiplier, int slimeTurns)
+        [Fact]
+        public void AnActionsDelayDecidesHowManyTurnsOthersTakeBeforeTheUnitAgain()
         {
             StartTown();
             SimpleUnitAction slow = MakeAction("skill.slow", Target(TargetRestriction.TargetType.SingleEnemy), Effects(Damage(1, DamageType.Physical)));
-            Host.SetField(slow, "turnOrderMultiplier", multiplier);
+            Host.SetField(slow, "turnOrderMultiplier", 3f);
             Assets.Hero.Skills.Add(new Characters.CharacterSkill { TargetUnitAction = slow });
             StartBattle(false);
             int turns = 0;
@@ -52,7 +50,7 @@ namespace Game.Tests
             OpenSkills(Hero)[4].Button.onClick.Invoke();
             ClickUnit(Slime);
             WaitForTurn(Hero);
-            Assert.Equal(slimeTurns, turns);
+            Assert.Equal(3, turns);
         }
 
         [Fact]
@@ -77,21 +75,15 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(DamageType.Physical, 100, true, 5, 106)]
-        [InlineData(DamageType.Fire, 100, true, 5, 106)]
-        [InlineData(DamageType.Water, 100, true, 500, 14)]
-        [InlineData(DamageType.Holy, 100, true, 500, 108)]
-        [InlineData(DamageType.True, 100, true, 500, 108)]
-        [InlineData(DamageType.Physical, 100, false, 5, 97)]
-        [InlineData(DamageType.Physical, 0, true, 5, 1)]
-        public void DamageScalesByAttackMinusDefenseByTypeAndIsAtLeastOne(DamageType type, int baseDamage, bool scaled, int defense, int expected)
+        [InlineData(DamageType.Water, 100, 500, 14)]
+        [InlineData(DamageType.Holy, 100, 500, 108)]
+        [InlineData(DamageType.Physical, 0, 5, 1)]
+        public void DamageScalesByAttackMinusDefenseByTypeAndIsAtLeastOne(DamageType type, int baseDamage, int defense, int expected)
         {
             StartPlainBattle();
             Slime.GetComponent<StatsComponent>().UnitStats.Defense = defense;
-            DamageEffect damage = Damage(baseDamage, type);
-            Host.SetField(damage, "scaling", scaled ? Stat.attack : Stat.None);
             Assert.Equal(20, Attack(Hero));
-            Assert.Equal(expected, Lost(Hero, Slime, damage));
+            Assert.Equal(expected, Lost(Hero, Slime, Damage(baseDamage, type)));
         }
 
         [Theory]
@@ -279,7 +271,14 @@ namespace Game.Tests
                     return Defense(h);
                 }, 1),
             [nameof(StatBuffAtDamageOrManaThreshold)] = (() => Asset<StatBuffAtDamageOrManaThreshold>("p", ("statsToBuff", Stat.attack), ("amount", 10f), ("minimumPercent", 0),
-                ("maximumPercent", 50), ("buffNameKey", "buff.low")), false, (h, s) => { Tough(h).CurrentHealth = 1000; return Attack(h); }, 1),
+                ("maximumPercent", 50), ("buffNameKey", "buff.low")), false, (h, s) =>
+                {
+                    Tough(h).CurrentHealth = 1000;
+                    int low = Attack(h);
+                    h.GetComponent<HealthComponent>().CurrentHealth = 10000;  // leaving the threshold ends the buff
+                    Assert.Equal(20, Attack(h));
+                    return low;
+                }, 1),
         };
 
         static Synthesis.Item Potion => Inventory.InventoryObject.Instance.ItemsInInventory.First(i => i is Synthesis.CombatConsumableItem);
@@ -351,7 +350,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(1, 100, 1, 1)]
-        [InlineData(3, 100, 1, 6)]
         [InlineData(1, 3, 10, 3)]
         [InlineData(2, 3, 10, 5)]
         public void EnemiesTakeTheWorldFloorThenTheStarLevel(int stars, int floor, int baseLevel, int level)

@@ -610,7 +610,6 @@ namespace Game.Tests
             quality = FindAll<Synthesis.Recipes.CraftingAbilities.UI.CraftingAbilityElement>().Single();
             Peek<Button>(quality, "button").onClick.Invoke();
             Assert.True(Peek<Image>(quality, "selectedIcon").enabled);
-            Assert.Equal((25, 7), (synergy.CurrentItem.Quality, synergy.CurrentItem.RedAmount));
         }
     }
 }

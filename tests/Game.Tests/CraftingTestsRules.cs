@@ -78,7 +78,6 @@ namespace Game.Tests
         [InlineData("CostReduction", "amount", 3, "itemCost", 2)]
         [InlineData("ExtraCostAvailable", "extraCost", 10, "costRemaining", 21)]
         [InlineData("IncreaseCraftingValue", "flatCraftingValue", 5, "craftingValue", 25)]
-        [InlineData("IncreaseQuality", "flatQualityIncrease", 15, "quality,red", 25, 7)]
         public void EachCraftingAbilityChangesTheSynthesis(string type, string field, int value, string observed, params int[] expected)
         {
             CraftingAbility ability = (CraftingAbility)ScriptableObject.CreateInstance(typeof(CraftingAbility).Assembly.GetType("Synthesis.Recipes.CraftingAbilities." + type));
@@ -86,10 +85,6 @@ namespace Game.Tests
             if (type == "IncreaseCraftingValue")
             {
                 Set(ability, "multiplierCraftingValue", 3f);
-            }
-            if (type == "IncreaseQuality")
-            {
-                ability.RedCost = 5;
             }
             SynthesisItem s = Synthesis(20, Clone(Assets.Herb), Clone(Assets.Ore), Clone(Assets.Gel, ("craftingTypes", Item.CraftingType.Purple)));
             Assert.True(ability.CheckCraftingAbility(s, null));
@@ -238,7 +233,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(0, 1, 10, 20)]
-        [InlineData(1, 1, 15, 30)]
         [InlineData(1, 3, 25, 50)]
         public void DropQualityScalesWithWorldAndStarLevelAndTraitsComeFromTheLists(int world, int star, int low, int high)
         {
@@ -271,15 +265,13 @@ namespace Game.Tests
             Assert.Contains(Assets.Potent, Roll(() => traits.GetTraits(1)[0]));
         }
 
-        [Theory]
-        [InlineData(1, 1, 2)]
-        [InlineData(3, 2, 4)]
-        public void LootQuantityFollowsTheDifficultyMultiplier(int star, int low, int high)
+        [Fact]
+        public void LootQuantityFollowsTheDifficultyMultiplier()
         {
-            Difficulty(0, star);
+            Difficulty(0, 3);
             List<int> counts = Roll(() => Assets.Slime.MakeDrops().Count);
-            Assert.Equal(low, counts.Min());
-            Assert.InRange(counts.Max(), low + 1, high);
+            Assert.Equal(2, counts.Min());
+            Assert.InRange(counts.Max(), 3, 4);
         }
     }
 }

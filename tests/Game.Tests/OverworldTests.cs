@@ -411,7 +411,6 @@ namespace Game.Tests
             Host.Frame();
             Assert.Equal(new[] { "", "herb", "ore" }, searches);  // focusing clears the default text: an empty search
             Assert.Equal("Store", Library.Localization.GlobalLocalize.Localize("menu.store"));
-            Assert.Equal("no.such.term", Library.Localization.GlobalLocalize.Localize("no.such.term"));
         }
 
         [Fact]

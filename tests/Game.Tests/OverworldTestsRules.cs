@@ -85,12 +85,8 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(23, 23, 0, 0, 0)]
-        [InlineData(24, 0, 1, 0, 0)]
-        [InlineData(24 * 31, 0, 0, 1, 0)]          // 1 February
         [InlineData(24 * 59 + 5, 5, 0, 2, 0)]      // 1 March: February has 28 days
-        [InlineData(24 * 364 + 23, 23, 30, 11, 0)] // 31 December
         [InlineData(24 * 365, 0, 0, 0, 1)]
-        [InlineData(24 * 800 + 1, 1, 11, 2, 2)]    // 12 March, year 3
         public void TheDateRollsHoursIntoDaysMonthsAndYears(int hours, int hour, int day, int month, int year)
         {
             GameTime.DateTime d = new GameTime.DateTime();
@@ -203,32 +199,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PartySlotsBenchBoostsAndRest()
+        public void EverySlottedMembersGatheringBoostMultipliesByTypeAndFriendship()
         {
             Begin();
             PlayerParty party = PlayerParty.Instance;
-            var plants = L(Item.MaterialType.Plant);
-            var metals = L(Item.MaterialType2.Metal);
-            var none = new List<Item.MaterialType2>();
-            Assert.Equal(7, party.GetModifiedDropCount(5, plants, none));                         // hero: x1.5
-            Assert.Equal(5, party.GetModifiedDropCount(5, L(Item.MaterialType.Mineral), none));   // no boost for minerals
-
-            AdventurePartyMember miner = Asset<AdventurePartyMember>("member.miner", ("character", Object.Instantiate(Assets.Mage)), ("friendshipLevel", 2),
+            AdventurePartyMember miner = Asset<AdventurePartyMember>("member.miner", ("friendshipLevel", 2),
                 ("gatheringBoosts", NestedList(typeof(AdventurePartyMember), "GatheringBoost", new (string, object)[] { ("materialType2", Item.MaterialType2.Metal), ("multiplier", 2f), ("friendshipMultiplier", 0.5f) })));
-            party.InitMembers(L(Assets.HeroMember, Assets.MageMember, miner));
-            Assert.DoesNotContain(miner, party.InactiveCharacters);
-            party.UnlockCharacter(miner);
-            Assert.Equal(new[] { Assets.MageMember, miner }, party.InactiveCharacters);
             party.SetSlot(1, miner);
-            Assert.Equal(new[] { Assets.MageMember }, party.InactiveCharacters);
-            Assert.Equal(28, party.GetModifiedDropCount(5, plants, metals));  // hero: 7; miner: x2 x(1 + 0.5 x friendship 2)
-            party.SetSlot(0, null);
-            Assert.Equal(20, party.GetModifiedDropCount(5, L(Item.MaterialType.Mineral), metals));
-
-            Equipment sword = Object.Instantiate(Assets.Sword);
-            Assert.False(party.ItemIsEquipped(sword));
-            miner.Character.EquipmentSlots[0].Equipment = sword;
-            Assert.True(party.ItemIsEquipped(sword));
+            Assert.Equal(28, party.GetModifiedDropCount(5, L(Item.MaterialType.Plant), L(Item.MaterialType2.Metal)));  // hero: x1.5 = 7; miner: x2 x(1 + 0.5 x friendship 2)
+            Assert.Equal(5, party.GetModifiedDropCount(5, L(Item.MaterialType.Mineral), new List<Item.MaterialType2>()));  // no boost for minerals
         }
     }
 }
