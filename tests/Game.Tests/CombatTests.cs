@@ -197,9 +197,7 @@ namespace Game.Tests
         {
             StartBattle();
             var potion = (Synthesis.CombatConsumableItem)Inventory.InventoryObject.Instance.ItemsInInventory.Single(i => i is Synthesis.CombatConsumableItem);
-            Buttons(Hero).ItemsButton.onClick.Invoke();
-            Host.Frame();
-            Children(Peek<Transform>(Find<CombatItemUI>(), "ingredientElementParent")).Single().GetComponent<Inventory.UI.InventoryItemElement>().Button.onClick.Invoke();
+            PickPotion();
             Press(KeyCode.Escape, 1);
             Assert.True(Find<CombatItemUI>().gameObject.activeSelf);
             Press(KeyCode.Escape, 1);
@@ -215,11 +213,18 @@ namespace Game.Tests
 
         void UsePotion()
         {
+            PickPotion();
+            ClickUnit(Hero);
+        }
+
+        /// <summary>Opens the item list, lets it run a frame, and picks the potion: targeting starts.</summary>
+        void PickPotion()
+        {
             Buttons(Hero).ItemsButton.onClick.Invoke();
+            Host.Frame();
             GameObject element = Children(Peek<Transform>(Find<CombatItemUI>(), "ingredientElementParent")).Single();
             Assert.Equal("item.potion", element.GetComponent<Inventory.UI.InventoryItemElement>().TargetInventoryItem.NameKey);
             element.GetComponent<Inventory.UI.InventoryItemElement>().Button.onClick.Invoke();
-            ClickUnit(Hero);
         }
 
         [Fact]

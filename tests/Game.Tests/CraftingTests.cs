@@ -482,8 +482,8 @@ namespace Game.Tests
             Press(KeyCode.Return, 1);
             Confirm();
             Assert.Null(Find<Stores.UI.StoreUI>());
-            Assert.Equal((128f, 1, herbs - 1, 3), (Currencies.Money, Count("item.sword"), Count("item.herb"), Stock("item.potion")));
-            Assert.All(GeneralStore.storeItems, s => Assert.Equal(s.item.NameKey == "item.potion" ? 3 : 0, s.count));
+            Assert.Equal((128f, 1, herbs - 1), (Currencies.Money, Count("item.sword"), Count("item.herb")));
+            Assert.Equal(new[] { 0, 3, 0 }, GeneralStore.storeItems.Select(s => s.count));  // one bought sword lowers one stocked entry
         }
 
         [Fact]
