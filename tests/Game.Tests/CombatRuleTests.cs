@@ -74,6 +74,27 @@ namespace Game.Tests
             Assert.Equal(starts, ends);
         }
 
+        [Fact]
+        public void ABattleWithAnEmptyEnemySlotIsWonWhenItsEnemiesDie()
+        {
+            StartTown();
+            Handler = UnityEngine.Object.Instantiate(Prefabs.CombatPrefab).GetComponent<TurnOrderHandler>();
+            UnityEngine.Object.Instantiate(Prefabs.CombatCanvas, Handler.transform);
+            Handler.Players = ScriptableObject.CreateInstance<Team>();
+            Handler.Players.UnitCharacters = L(Assets.Hero);
+            Handler.Enemies = ScriptableObject.CreateInstance<Team>();
+            Handler.Enemies.UnitCharacters = L(null, Assets.SlimeCharacter);
+            Handler.InitCombat(Encounter);
+            Handler.StartCombat();
+            GameObject slime = Handler.Enemies.UnitInstances[1];
+            slime.GetComponent<HealthComponent>().CurrentHealth = 1;
+
+            WaitForTurn(Hero);
+            Buttons(Hero).AttackButton.onClick.Invoke();
+            ClickUnit(slime);
+            Assert.NotNull(Find<CombatSystem.UI.XPUI>());
+        }
+
         [Theory]
         [InlineData(DamageType.Water, 100, 500, 14)]
         [InlineData(DamageType.Holy, 100, 500, 108)]
@@ -187,6 +208,34 @@ namespace Game.Tests
             }
             Assert.Equal(new[] { 5, 5, 0 }, lost);
             Assert.Empty(Slime.GetComponent<BuffManager>().GetBuffsAndDebuffs());
+        }
+
+        [Fact]
+        public void ADamageRedirectPassesAShareToItsSourceUntilItEnds()
+        {
+            StartPlainBattle();
+            new DamageRedirect { DamageReductionPercent = 0.5f, Duration = 1, DurationType = Buff.BuffDurationType.Turn, BuffNameKey = "buff.guard" }.Apply(Hero, Slime);
+            HealthComponent hero = Tough(Hero);
+
+            int shared = Lost(Hero, Slime, Damage(100, DamageType.Physical));
+            Assert.Equal(10000 - 50, hero.CurrentHealth);
+            TurnStarts(Slime);
+            Assert.True(Lost(Hero, Slime, Damage(100, DamageType.Physical)) > shared);
+            Assert.Equal(10000 - 50, hero.CurrentHealth);
+            Assert.Empty(Slime.GetComponent<BuffManager>().GetBuffsAndDebuffs());
+        }
+
+        [Fact]
+        public void NewStatsRaiseTheMaximumAndCurrentHealthAndMana()
+        {
+            StartPlainBattle();
+            Characters.Stats stats = UnityEngine.Object.Instantiate(Hero.GetComponent<StatsComponent>().UnitStats);
+            stats.Health += 20;
+            stats.Mana += 10;
+            Hero.GetComponent<StatsComponent>().SetStats(stats);
+
+            Assert.Equal((120, 120), (Hero.GetComponent<HealthComponent>().CurrentHealth, Hero.GetComponent<HealthComponent>().CurrentMaxHealth));
+            Assert.Equal((40, 40), (Hero.GetComponent<ManaComponent>().CurrentMana, Hero.GetComponent<ManaComponent>().CurrentMaxMana));
         }
 
         [Fact]

@@ -181,7 +181,11 @@ namespace Game.Tests
         [Fact]
         public void C4_TheSkillMenuListsSkillsGreyedWhenUnusableAndEscapeReturns()
         {
-            StartBattle();
+            StartTown();
+            CreateMenuOnPlayerTurn turnMenu = Prefabs.PlayerUnit.GetComponent<CreateMenuOnPlayerTurn>();
+            turnMenu.AttackAction = MakeAction("skill.big", Target(TargetRestriction.TargetType.SingleEnemy), Effects(Damage(10, CombatSystem.Attack.DamageType.Physical)), 10);
+            turnMenu.RunAction = null;
+            StartBattle(false);
             Hero.GetComponent<ManaComponent>().CurrentMana = 6;
             List<PlayerSkillUIElement> skills = OpenSkills(Hero);
             Assert.False(Menu(Hero).activeSelf);
@@ -189,6 +193,10 @@ namespace Game.Tests
             Assert.Equal(new[] { "10", "5", "5", "8" }, skills.Select(s => s.CostField.text));
             Assert.Equal(new[] { false, true, true, false }, skills.Select(s => s.Button.interactable));
             Press(KeyCode.Escape, 1);
+            Assert.True(Menu(Hero).activeSelf);
+
+            Buttons(Hero).AttackButton.onClick.Invoke();  // not usable with 6 mana
+            Buttons(Hero).RunButton.onClick.Invoke();  // no action assigned
             Assert.True(Menu(Hero).activeSelf);
         }
 
@@ -230,7 +238,10 @@ namespace Game.Tests
         [Fact]
         public void C5_TargetingHoversAllowsOnlyFittingUnitsAndEscapeUndoes()
         {
-            StartBattle();
+            StartTown();
+            DamageEffect quake = Asset<DamageEffect>("Quake", ("PrimaryTarget", true), ("SecondaryTargets", true), ("damageType", CombatSystem.Attack.DamageType.Physical), ("baseDamage", 5));
+            Assets.Hero.Skills.Add(new Characters.CharacterSkill { TargetUnitAction = MakeAction("skill.quake", Target(TargetRestriction.TargetType.All), Effects(quake)) });
+            StartBattle(false);
             Buttons(Hero).AttackButton.onClick.Invoke();
             Host.MousePosition = Slime.transform.position;
             Host.Frame();
@@ -249,6 +260,12 @@ namespace Game.Tests
             ClickUnit(Slime);
             Assert.True(PlayerTargetting.CurrentlySelecting);
             Assert.Equal((28, 30), (Slime.GetComponent<HealthComponent>().CurrentHealth, Hero.GetComponent<ManaComponent>().CurrentMana));
+
+            Press(KeyCode.Escape, 1);
+            OpenSkills(Hero)[4].Button.onClick.Invoke();
+            ClickUnit(Hero);  // 'All' reaches both teams, past the party's empty slots
+            Assert.True(Hero.GetComponent<HealthComponent>().CurrentHealth < 100);
+            Assert.True(Slime.GetComponent<HealthComponent>().CurrentHealth < 28);
         }
 
         [Fact]
@@ -484,11 +501,15 @@ namespace Game.Tests
             Assert.Equal("30", Peek<UnityEngine.UI.Text>(status, "manaText").text);
             Assert.NotEmpty(Hero.GetComponentsInChildren<ParticleSystem>());
 
+            var burn = new CombatSystem.Units.UnitComponents.BuffsAndDebuffs.DamageOverTime { Icon = Spr("buff.burn"), Duration = 2, DurationType = Buff.BuffDurationType.Turn, BuffNameKey = "buff.burn" };
+            Run(Asset<DamageOverTimeEffect>("Burn", ("PrimaryTarget", true), ("damageOverTime", burn)), Hero, Slime);
             ClickUnit(Slime);
             UnitCombatStatusUI inspect = Peek<UnitCombatStatusUI>(hud, "inspectUI");
             Assert.Equal("40", Peek<UnityEngine.UI.Text>(inspect, "healthText").text);
+            Assert.Same(burn.Icon, Peek<List<GameObject>>(inspect, "buffIconInstances").Single().GetComponent<UnityEngine.UI.Image>().sprite);
             Peek<UnityEngine.UI.Button>(inspect, "expansionButton").onClick.Invoke();
             ExpandedUnitCombatStatusUI expanded = hud.GetComponentInChildren<ExpandedUnitCombatStatusUI>();
+            Assert.Same(burn.Icon, Peek<Transform>(expanded, "buffIconParent").GetChild(0).GetComponent<UnityEngine.UI.Image>().sprite);
             Assert.Equal("char.slime", Peek<UnityEngine.UI.Text>(expanded, "nameField").GetComponent<I2.Loc.Localize>().Term);
             Assert.Equal("40/40", Peek<UnityEngine.UI.Text>(expanded, "totalHealth").text);
 

@@ -51,9 +51,9 @@ namespace Dialog
                 return;
             }
 
-			for(int i = 0; i < dialogScreens[0].characterPortraits.Length; i++)
+			for(int i = 0; i < characterPortraits.Count; i++)
 			{
-                characterPortraits[i].sprite = dialogScreens[0].characterPortraits[i];
+                characterPortraits[i].sprite = i < dialogScreens[0].characterPortraits.Length ? dialogScreens[0].characterPortraits[i] : null;
                 if(characterPortraits[i].sprite == null)
                 {
                     characterPortraits[i].gameObject.SetActive(false);

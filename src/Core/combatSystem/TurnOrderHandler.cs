@@ -69,7 +69,7 @@ namespace CombatSystem
 
         bool CheckIfDone()
         {
-            if (Enemies.UnitInstances.Count == 0)
+            if (Enemies.UnitInstances.Count == Enemies.DeadUnitInstances.Count)
             {
                 encounterObject.OnPlayerWin();
                 Destroy(gameObject);

@@ -100,6 +100,7 @@ namespace CombatSystem.UI
                     if (!b.Hidden)
                     {
                         var g = Instantiate(buffIconPrefab, buffIconParent);
+                        g.GetComponent<Image>().sprite = b.Icon;
                         buffIconInstances.Add(g);
                         i--;
                     }

@@ -137,10 +137,6 @@ namespace CombatSystem.Units.PlayerLogic
         private void Awake()
         {
             UnitTurnTakingInterface turn = GetComponent<UnitTurnTakingInterface>();
-            OnAttackButtonPress += Continue;
-            OnSkillButtonPress += Continue;
-            OnItemButtonPress += Continue;
-            OnRunButtonPress += Continue;
 
             // Cast every [SerializeField] variable to its proper type.
             IUnitAction iAttackAction = AttackAction as IUnitAction;
@@ -153,6 +149,7 @@ namespace CombatSystem.Units.PlayerLogic
                 OnAttackButtonPress += (returnFunction, endTurn) => 
                 {
                         if (iAttackAction.IsUsable(gameObject)) {
+                        Continue(returnFunction, endTurn);
                         iAttackAction.PickTarget(returnFunction, GetComponent<PlayerTargetting>(), turn.EndTurn);
                     }
                 };
@@ -163,6 +160,7 @@ namespace CombatSystem.Units.PlayerLogic
                 OnSkillButtonPress += (returnFunction, endTurn) =>
                 {
                     if (iSkillAction.IsUsable(gameObject)) {
+                        Continue(returnFunction, endTurn);
                         iSkillAction.PickTarget(returnFunction, GetComponent<PlayerTargetting>(), turn.EndTurn);
                     }
                 };
@@ -174,6 +172,7 @@ namespace CombatSystem.Units.PlayerLogic
                 {
                     if (iItemAction.IsUsable(gameObject))
                     {
+                        Continue(returnFunction, endTurn);
                         iItemAction.PickTarget(returnFunction, GetComponent<PlayerTargetting>(), turn.EndTurn);
                     }
                 };
@@ -185,6 +184,7 @@ namespace CombatSystem.Units.PlayerLogic
                 {
                     if (iRunAction.IsUsable(gameObject))
                     {
+                        Continue(returnFunction, endTurn);
                         iRunAction.PickTarget(returnFunction, GetComponent<PlayerTargetting>(), turn.EndTurn);
                     }
                 };
@@ -208,10 +208,10 @@ namespace CombatSystem.Units.PlayerLogic
             {
                 instance = Instantiate(menuPrefab);
                 PlayerCombatUI combatMenu = instance.GetComponent<PlayerCombatUI>();
-                combatMenu.AttackButton.onClick.AddListener(() => OnAttackButtonPress(Return, turn.EndTurn));
-                combatMenu.SkillsButton.onClick.AddListener(() => OnSkillButtonPress(Return, turn.EndTurn));
-                combatMenu.ItemsButton.onClick.AddListener(() => OnItemButtonPress(Return, turn.EndTurn));
-                combatMenu.RunButton.onClick.AddListener(() => OnRunButtonPress(Return, turn.EndTurn));
+                combatMenu.AttackButton.onClick.AddListener(() => OnAttackButtonPress?.Invoke(Return, turn.EndTurn));
+                combatMenu.SkillsButton.onClick.AddListener(() => OnSkillButtonPress?.Invoke(Return, turn.EndTurn));
+                combatMenu.ItemsButton.onClick.AddListener(() => OnItemButtonPress?.Invoke(Return, turn.EndTurn));
+                combatMenu.RunButton.onClick.AddListener(() => OnRunButtonPress?.Invoke(Return, turn.EndTurn));
             }
             else
             {

@@ -55,7 +55,7 @@ namespace CombatSystem.Units.PlayerLogic
         /// <inheritdoc cref="IUnitAction.PickTarget(Action, PlayerTargetting, Action{int})"/>
         public void PickTarget(Action OnUndo, PlayerTargetting targetting, Action<int> OnFinish)
         {
-            onButtonPress += Continue;
+            onButtonPress = Continue;
             OnUndo += Return;
 
             //Options Menu creation.

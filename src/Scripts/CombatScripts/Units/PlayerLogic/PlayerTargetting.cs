@@ -89,14 +89,17 @@ namespace CombatSystem.Units.PlayerLogic
                             {
                                 foreach(GameObject unit in t.OurTeam.UnitInstances)
                                 {
-                                    secondaryTargets.Add(unit);
+                                    if (unit != null)
+                                    {
+                                        secondaryTargets.Add(unit);
+                                    }
                                 }
                                 secondaryTargets.Remove(t.gameObject);
                             }
                             if(currentRestriction.Type == TargetRestriction.TargetType.AllAllies || 
                                 currentRestriction.Type == TargetRestriction.TargetType.All)
                             {
-                                foreach(GameObject unit in t.OurTeam.UnitInstances)
+                                foreach(GameObject unit in (currentRestriction.Type == TargetRestriction.TargetType.All ? t.EnemyTeam : t.OurTeam).UnitInstances)
                                 {
                                     if (unit != null)
                                     {
@@ -105,6 +108,7 @@ namespace CombatSystem.Units.PlayerLogic
                                 }
                                 secondaryTargets.Remove(t.gameObject);
                             }
+                            focus = t.gameObject;
                             if (Input.GetMouseButtonDown(0))
                             {
                                 onClick(t.gameObject, secondaryTargets);
@@ -113,7 +117,6 @@ namespace CombatSystem.Units.PlayerLogic
                             {
                                 OnHover(t.gameObject, secondaryTargets);
                             }
-                            focus = t.gameObject;
                             return;
                         }
                     }

@@ -151,6 +151,7 @@ namespace CombatSystem.UI
                 if (!buff.Hidden)
                 {
                     var element = Instantiate(buffIconPrefab, buffIconParent).GetComponent<OnHoverGeneric>();
+                    element.GetComponent<Image>().sprite = buff.Icon;
                     element.OnHoverEvents += () => OnBuffHover(buff);
                 }
             }

@@ -32,8 +32,8 @@ namespace CombatSystem.UI
             timer += Time.deltaTime;
             float progress = timer / timeToComplete;
             statValueField.text = ((int)Mathf.Lerp(oldValue, newValue, progress)).ToString();
-            differenceField.text = ((int)Mathf.Lerp(newValue - oldValue, 0f, progress)).ToString();
-            differenceField.text += "+";
+            differenceField.text = "+";
+            differenceField.text += ((int)Mathf.Lerp(newValue - oldValue, 0f, progress)).ToString();
             differenceField.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.zero, progress);
         }
         #endregion

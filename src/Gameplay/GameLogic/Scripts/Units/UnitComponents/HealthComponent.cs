@@ -114,8 +114,8 @@ namespace CombatSystem.Units.UnitComponents
             else
             {
                 int deltaHealth = New.Health - Old.Health;
-                CurrentHealth += deltaHealth;
                 CurrentMaxHealth += deltaHealth;
+                CurrentHealth += deltaHealth;
             }
         }
 

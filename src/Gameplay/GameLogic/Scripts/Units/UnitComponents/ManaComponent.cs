@@ -88,8 +88,8 @@ namespace CombatSystem.Units.UnitComponents
             else
             {
                 int deltaMana = New.Mana - Old.Mana;
-                CurrentMana += deltaMana;
                 CurrentMaxMana += deltaMana;
+                CurrentMana += deltaMana;
             }
         }
 

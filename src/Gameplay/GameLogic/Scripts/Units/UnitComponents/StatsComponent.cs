@@ -19,7 +19,7 @@ namespace CombatSystem.Units.UnitComponents
 
             set
             {
-                OnStatsChange.Invoke(unitStats, value);
+                OnStatsChange?.Invoke(unitStats, value);
                 unitStats = value;
             }
         }

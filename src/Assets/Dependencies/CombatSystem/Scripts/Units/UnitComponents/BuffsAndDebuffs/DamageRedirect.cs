@@ -36,6 +36,9 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
         {
             ReceiveAttackComponent receiveAttack = target.GetComponent<ReceiveAttackComponent>();
             receiveAttack.RedirectEvents += Redirect;
+
+            OnBuffEnd += Remove;
+
             base.Add(target);
         }
 
