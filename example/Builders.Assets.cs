@@ -266,8 +266,8 @@ namespace Example
             a.StarModifiers = L<DifficultyModifier>(Asset<LevelDifficulty>("star1", ("nameId", "star1"), ("levelModifier", 0f)),
                 Asset<LevelDifficulty>("star2", ("nameId", "star2"), ("levelModifier", 2f), ("lootQualityModfier", 0.5f), ("lootQuantityMultiplier", 1.5f)),
                 Asset<LevelDifficulty>("star3", ("nameId", "star3"), ("levelModifier", 5f), ("lootQualityModfier", 1f), ("lootQuantityMultiplier", 2f)));
-            a.WorldModifiers = L<DifficultyModifier>(Asset<LevelFloorDifficulty>("world0", ("nameId", "world0"), ("floor", 100)),
-                Asset<LevelFloorDifficulty>("world1", ("nameId", "world1"), ("floor", 100), ("lootQualityModfier", 0.5f)));
+            a.WorldModifiers = L<DifficultyModifier>(Asset<LevelFloorDifficulty>("world0", ("nameId", "world0"), ("floor", 1)),
+                Asset<LevelFloorDifficulty>("world1", ("nameId", "world1"), ("floor", 1), ("lootQualityModfier", 0.5f)));
             a.MobDifficulty = Asset<EncounterDifficulty>("mob.slimes", ("nameId", "mob.slimes"), ("encounterID", "slimes"));
             a.Intro = Asset<Cutscene>("Intro", ("dialogScreens", L(new DialogScreen { characterNameKey = "char.elder", textKey = "dialog.welcome" },
                 new DialogScreen { characterNameKey = "", textKey = "dialog.goodLuck" })));

@@ -398,9 +398,9 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(1, 100, 1, 1)]
-        [InlineData(1, 3, 10, 3)]
-        [InlineData(2, 3, 10, 5)]
+        [InlineData(1, 3, 1, 3)]
+        [InlineData(1, 3, 10, 10)]
+        [InlineData(2, 3, 1, 5)]
         public void EnemiesTakeTheWorldFloorThenTheStarLevel(int stars, int floor, int baseLevel, int level)
         {
             StartTown();

@@ -86,6 +86,10 @@ namespace Game.Tests
             Assert.Equal(items + 1, InventoryObject.Instance.ItemsInInventory.Count);
             Press(KeyCode.Escape, 1);
             Assert.False(ui.gameObject.activeSelf);
+            Set(t.Node.GetComponent<CreateCollectionNodeMenuOnClick>(), "distance", 1f);
+            Click(t.Node.transform.position);  // out of reach: the player walks there instead
+            Host.Frames(40);
+            Assert.Equal((false, (5f, 0f)), (ui.gameObject.activeSelf, XY(t.Player)));
             Click(t.Node.transform.position);
             Assert.True(ui.gameObject.activeSelf);
             Assert.Equal(rest, Children(Peek<Transform>(ui, "ingredientElementParent")).Select(e => e.GetComponent<InventoryItemElement>().TargetInventoryItem));
@@ -110,6 +114,16 @@ namespace Game.Tests
             Assert.Equal(new[] { "menu.store", "menu.inherit", "menu.exit" }, MenuTerms());
             Press(KeyCode.Escape, 1);
             Assert.Empty(MenuTerms());
+
+            // closing by exit or Escape hands control back
+            int done = 0;
+            t.Inn.GetComponent<IOverlworldClickable>().Click(t.Player, () => done++);
+            MenuButton("menu.exit");
+            t.Shop.GetComponent<IOverlworldClickable>().Click(t.Player, () => done += 10);
+            Press(KeyCode.Escape, 1);
+            t.Cauldron.GetComponent<IOverlworldClickable>().Click(t.Player, () => done += 100);
+            Press(KeyCode.Escape, 1);
+            Assert.Equal(111, done);
         }
 
         [Fact]
@@ -395,6 +409,13 @@ namespace Game.Tests
         [Fact]
         public void W14_TheSearchBarReportsEachNewTextAndTermsAreTranslated()
         {
+            GameObject scene = SceneObj("Localizer", Vector3.zero);  // a search bar woken with the localizer
+            scene.AddComponent<I2.Loc.Localize>();
+            scene.AddComponent<Text>();
+            scene.AddComponent<Library.Localization.GlobalLocalize>();
+            SearchBar inScene = MakeSearchBar(scene.transform);
+            scene.SetActive(true);
+            Assert.Equal("Search...", Peek<InputField>(inScene, "searchBar").text);
             Begin();
             SearchBar bar = Object.Instantiate(MakeSearchBar(null).gameObject).GetComponent<SearchBar>();
             InputField field = Peek<InputField>(bar, "searchBar");

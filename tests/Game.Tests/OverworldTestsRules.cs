@@ -172,9 +172,9 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(0, 1, 1f, 1f, 150, 100, 3, 3)]
-        [InlineData(0, 2, 1.5f, 1.5f, 150, 102, 3, 5)]
-        [InlineData(1, 3, 2f, 2.5f, 150, 105, 3, 8)]
+        [InlineData(0, 1, 1f, 1f, 50, 50, 3, 3)]
+        [InlineData(0, 2, 1.5f, 1.5f, 50, 52, 3, 5)]
+        [InlineData(1, 3, 2f, 2.5f, 50, 55, 3, 8)]
         public void DifficultyScalesLootAndEnemyLevels(int world, int stars, float quantity, float quality, int highLevel, int highResult, int lowLevel, int lowResult)
         {
             Begin();

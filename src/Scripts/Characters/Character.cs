@@ -45,7 +45,7 @@ namespace Characters
         /// <returns></returns>
         public bool LevelUpReady()
         {
-            return Xp >= XpForLevel;
+            return Level != MAXLEVEL && Xp >= XpForLevel;
         }
         public int XpForLevel
         {
@@ -56,7 +56,7 @@ namespace Characters
                     return -1;
                 }
 
-                return (int)Mathf.Pow(100, 1 + Level / 20f);
+                return (int)System.Math.Min((double)Mathf.Pow(100, 1 + Level / 20f), int.MaxValue);
             }
         }
 

@@ -119,7 +119,7 @@ namespace Serialization
         }
         void Load()
         {
-            FileStream fileStream = File.Open(Application.streamingAssetsPath + "/SaveFiles/" + currentSaveFile.SaveName, FileMode.OpenOrCreate);
+            using FileStream fileStream = File.Open(Application.streamingAssetsPath + "/SaveFiles/" + currentSaveFile.SaveName, FileMode.OpenOrCreate);
             Debug.Log(Application.streamingAssetsPath + "/SaveFiles/" + currentSaveFile.SaveName);
 
             inv.Load(fileStream, recipeList, traitList);

@@ -46,11 +46,12 @@ namespace Overworld.TopDownCharacterControls.Clickables
                     menuInstance.SetActive(true);
                 }
                 whenDoneCallback = onDone;
+                return true;
             }
 
 
 
-            return menuInstance != null;
+            return false;
         }
         private void OnEscape()
         {

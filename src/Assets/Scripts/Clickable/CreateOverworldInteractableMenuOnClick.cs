@@ -41,6 +41,8 @@ namespace Overworld.TopDownCharacterControls.Clickables
         private void ExitMenu()
         {
             Destroy(menuInstance);
+            onDoneCallback?.Invoke();
+            onDoneCallback = null;
         }
 
         private void OnDestroy()

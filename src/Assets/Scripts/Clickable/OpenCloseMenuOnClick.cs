@@ -14,6 +14,7 @@ namespace Overworld.TopDownCharacterControls.Clickables
             if ((player.transform.position - this.transform.position).sqrMagnitude < distance * distance)
             {
                 menuInstance = Instantiate(menuPrefab);
+                menuInstance.GetComponent<Library.UI.EscapeToBack>().OnEscape += () => whenDoneCallback.Invoke();
                 whenDoneCallback = onDone;
             }
            

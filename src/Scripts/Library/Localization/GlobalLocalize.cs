@@ -7,7 +7,7 @@ namespace Library.Localization {
 
         private static GlobalLocalize instance;
 
-        private void Start() {
+        private void Awake() {
             instance = this;
         }
 

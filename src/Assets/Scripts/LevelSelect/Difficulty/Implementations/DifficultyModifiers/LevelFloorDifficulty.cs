@@ -11,7 +11,7 @@ namespace LevelSelect.Difficulty.DifficultyModifiers
 
         public override void ModifyEnemy(Characters.Character enemy)
         {
-            enemy.Level = Mathf.Min(enemy.Level, floor);
+            enemy.Level = Mathf.Max(enemy.Level, floor);
         }
     }
 
