@@ -179,6 +179,15 @@ namespace Game.Tests
             Assert.Equal("IC: 17", Shown(Peek<Text>(synergy, "itemCostField")));
             Assert.Equal("0", Shown(Peek<Text>(preview, "blueAmountField")));
             Assert.Equal("", Shown(Peek<Text>(bars[1], "currentTraitField")));
+
+            // Deselecting the first takes the later one off the stack with it: unmarked, it is chosen again by a click
+            List<GameObject> elements = Children(Peek<Transform>(synergy, "ingredientElementParent"));
+            ClickOn(elements[1]);
+            ClickOn(elements[0]);
+            Assert.False(Peek<GameObject>(elements[1].GetComponent<IngredientElementForSynergy>(), "selectionIndicator").activeSelf);
+            ClickOn(elements[1]);
+            ClickOn(elements[0]);
+            Assert.Equal(("IC: 13", "15"), (Shown(Peek<Text>(synergy, "itemCostField")), Shown(Peek<Text>(preview, "blueAmountField"))));
         }
 
         [Fact]
@@ -219,6 +228,7 @@ namespace Game.Tests
             Assert.Equal("trait.potent.desc", Term(Peek<Text>(traits, "traitDescriptionField")));
             ClickOn(trait);
             Press(KeyCode.Return, 1);
+            Assert.True(traits.gameObject == null);  // the trait window closes
 
             Assert.Equal((herbs - 1, ores - 1, potions + 1, hours + 3), (Count("item.herb"), Count("item.ore"), Count("item.potion"), Hours));
             Item made = Inv.Last();
@@ -302,6 +312,12 @@ namespace Game.Tests
             PauseMenuButton("inventoryButton");
             GeneralInventoryGridUI grid = Peek<GeneralInventoryGridUI>(Find<InventoryCanvas>(), "grid");
             Assert.Equal(Inv, Listed(grid, "itemParent").Select(ItemOf));
+            var log = new System.IO.StringWriter();
+            System.IO.TextWriter stderr = System.Console.Error;
+            System.Console.SetError(log);
+            Press(KeyCode.Tab, 1);  // no item shown yet: no page to turn, and no error
+            System.Console.SetError(stderr);
+            Assert.Equal("", log.ToString());
 
             ItemDetailUI detail = Peek<ItemDetailUI>(grid, "detailUI");
             Listed(grid, "itemParent").First(e => ItemOf(e).NameKey == "item.potion").GetComponent<OnHoverGeneric>().OnPointerEnter(null);
@@ -317,6 +333,10 @@ namespace Game.Tests
             Transform equipment = Peek<Transform>(detail, "equipmentPage");
             Assert.True(equipment.gameObject.activeSelf);
             Assert.Equal(Assets.Sword.FullBonusAttack.ToString(), Shown(Peek<Text>(equipment.GetComponent<EquipmentDetailPage>(), "attackField")));
+            detail.SetUI((Item)null);
+            Press(KeyCode.Tab, 1);
+            Assert.Equal(("", false), (Shown(Peek<Text>(detail, "craftingValueField")), Peek<GameObject>(detail, "blueIcon").activeSelf));
+            Assert.DoesNotContain(new[] { "traitsPage", "materialPage", "equipmentPage" }, p => Peek<Transform>(detail, p).gameObject.activeSelf);
 
             SearchBar bar = Peek<SearchBar>(grid, "searchBar");
             Search(bar, "ore");
@@ -376,6 +396,7 @@ namespace Game.Tests
 
             Press(KeyCode.Return, 1);
             Assert.Equal(new[] { Assets.Sharp }, sword.InherentTraits);
+            Assert.DoesNotContain(sharpOre, Inv);
             Assert.Null(Find<Synthesis.Affix.UI.AffixWeaponSelectUI>());
         }
 

@@ -110,6 +110,15 @@ namespace Synthesis.Recipes.UI {
             previewUI.SetUI(CurrentItem);
 
             ingredientElement.UnselectItem();
+
+            //Items stacked after it leave the stack with it
+            for(int i = 0; i < ingredientElements.Count; i++) {
+                Item later = CurrentItem.Ingredients[i];
+                if(!CurrentItem.ContainsStackItem(later) && !unusedIngredients.Contains(later)) {
+                    unusedIngredients.Add(later);
+                    ingredientElements[i].GetComponent<IngredientElementForSynergy>().UnselectItem();
+                }
+            }
         }
 
         void PreviewUISet() {

@@ -25,6 +25,7 @@ namespace Synthesis.Recipes.UI {
             }
             else {
                 itemDetailUI.SetUI((Item)null);
+                quantityField.text = "";
             }
 
             for(int i = 0; i < ingredientRequirements.Count; i++) {

@@ -65,6 +65,11 @@ namespace Inventory.UI
                 nameField.text = "";
                 icon.enabled = false;
                 qualityField.text = "";
+                craftingValueField.text = "";
+                redIcon.SetActive(false);
+                blueIcon.SetActive(false);
+                yellowIcon.SetActive(false);
+                purpleIcon.SetActive(false);
 
                 for(int i = 0; i < inherentFields.Count; i++)
                 {
@@ -76,6 +81,7 @@ namespace Inventory.UI
                     traitFields[i].SetUI(null);
                 }
 
+                activePages.Clear();
                 return;
             }
             
@@ -176,7 +182,7 @@ namespace Inventory.UI
 
         private void Update()
         {
-            if (Input.GetKeyDown(pageChangeKey))
+            if (Input.GetKeyDown(pageChangeKey) && activePages.Count != 0)
             {
                 NextPage();
             }

@@ -58,6 +58,8 @@ namespace Synthesis.Affix.UI {
             Destroy(copy);
             foreach (Item item in affixMaterials) {
                 targetItem.InherentTraits.Add(item.AffixTrait);
+                InventoryObject.Instance.ItemsInInventory.Remove(item);
+                Destroy(item);
             }
             Destroy(GetComponentInParent<AffixWeaponSelectUI>().gameObject);
         }

@@ -39,7 +39,7 @@ namespace Stores {
 
         private static void WriteStore(Store store, FileStream file, RecipeList recipes, TraitSerializationList traits) {
             //for key
-            int[] keyLength = { store.StoreKey.Length };
+            int[] keyLength = { System.Text.Encoding.UTF8.GetByteCount(store.StoreKey) };
             byte[] keyLengthBytes = new byte[4];
             System.Buffer.BlockCopy(keyLength, 0, keyLengthBytes, 0, keyLengthBytes.Length);
             file.Write(keyLengthBytes, 0, keyLengthBytes.Length);

@@ -91,7 +91,7 @@ namespace Synthesis.Recipes.UI
                     temp.GetComponent<FinalResultUI>().SetUI(item);
                     Inventory.InventoryObject.Instance.ItemsInInventory.Add(item);
                 }
-                Destroy(this);
+                Destroy(gameObject);
             }
         }
     }
