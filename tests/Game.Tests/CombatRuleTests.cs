@@ -239,6 +239,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APreviewAttackOrADotTickPaysNothingAndRunsNoPerAttackEffects()
+        {
+            StartPlainBattle();
+            foreach (PassiveEffect p in new PassiveEffect[] { Asset<HealOnItemUse>("p", ("healAtMaxQuality", 100f)), Asset<ItemsReduceDamageReceived>("p"),
+                Asset<ConvertResourceToExtraHitPassive>("p", ("damage", 10f), ("resourceCost", ResourceTarget.Mana), ("cost", 5f)) })
+            {
+                UnityEngine.Object.Instantiate(p).ApplyToUnit(Hero);
+            }
+            Run(StatBuff("buff.up", 10, 1, Buff.BuffDurationType.Attack), Hero, null);
+            var dot = new DamageOverTime { DamageAmount = 5, Duration = 2, DurationType = Buff.BuffDurationType.Attack, BuffNameKey = "buff.burn" };
+            Run(Asset<DamageOverTimeEffect>("Burn", ("PrimaryTarget", true), ("damageOverTime", dot)), Slime, Hero);
+            HealthComponent hp = Tough(Hero);
+            hp.CurrentHealth = 5000;
+            ManaComponent mp = Hero.GetComponent<ManaComponent>();
+
+            Hero.GetComponent<AttackFactoryComponent>().CreateAttack(10, DamageType.Physical, Stat.attack, 1, 1, ResourceTarget.Health, Potion, preview: true);
+            Assert.Equal(5000, hp.CurrentHealth);
+            Assert.Equal(30, mp.CurrentMana);
+            Assert.Equal(30, Attack(Hero));
+            Assert.Equal(new[] { "buff.up", "buff.burn" }, Hero.GetComponent<BuffManager>().GetBuffsAndDebuffs().Select(b => b.BuffNameKey));
+
+            var burn = new DamageOverTime { DamageAmount = 5, Duration = 2, DurationType = Buff.BuffDurationType.Turn, BuffNameKey = "buff.burn" };
+            Run(Asset<DamageOverTimeEffect>("Burn", ("PrimaryTarget", true), ("damageOverTime", burn)), Hero, Slime);
+            TurnStarts(Slime);
+            Assert.Equal(30, mp.CurrentMana);
+        }
+
+        [Fact]
         public void APassiveBuffHooksItsPassiveUntilItEnds()
         {
             StartPlainBattle();
@@ -295,14 +323,19 @@ namespace Game.Tests
             [nameof(HealOnItemUse)] = (() => Asset<HealOnItemUse>("p", ("healAtMaxQuality", 100f)), false, (h, s) => HealthAfter(h, () => Run(Damage(10, DamageType.Physical), h, s, null, Potion)), 1),
             [nameof(ItemsReduceDamageReceived)] = (() => Asset<ItemsReduceDamageReceived>("p", ("reductionAtMaxQuality", 0.5f)), false, (h, s) =>
             {
-                float plain = Hit(s, h);
-                Run(Damage(10, DamageType.Physical), h, s, null, Potion);
-                float reduced = Hit(s, h);
-                for (int use = 0; use < 2; use++)  // the reduction ends with the turn, also after a second item use
+                float Big() => Lost(s, h, Damage(1000, DamageType.Physical));
+                void Use() => Lost(h, s, Damage(10, DamageType.Physical), Potion);
+                float plain = Big();
+                Use();
+                float reduced = Big();
+                Assert.InRange(reduced, plain * 0.9f, plain);  // a potion of quality 10 takes off a twentieth
+                for (int use = 0; use < 2; use++)  // the reduction ends with the turn, also after a second item use in it
                 {
+                    Use();
+                    Assert.Equal(reduced, Big());
                     TurnStarts(h);
-                    Assert.Equal(plain, Hit(s, h));
-                    Run(Damage(10, DamageType.Physical), h, s, null, Potion);
+                    Assert.Equal(plain, Big());
+                    Use();
                 }
                 return reduced;
             }, -1),

@@ -130,7 +130,7 @@ namespace CombatSystem.Units.UnitComponents
             if (PostStatScalingEvents != null)
                 PostStatScalingEvents(attacks, preview);
 
-            if (OnAttackEndEvents != null)
+            if (OnAttackEndEvents != null && !preview)
                 OnAttackEndEvents(gameObject);
 
             return attacks;

@@ -62,6 +62,8 @@ namespace CombatSystem.Units.UnitComponents
 
 		public void OnAttack(List<Attack> attacks, bool preview)
 		{
+			if (preview)
+				return;
 			for (int i = 0; i < buffs.Count; i++)
 			{
 				Buff buff = buffs.Values.ToList()[i];

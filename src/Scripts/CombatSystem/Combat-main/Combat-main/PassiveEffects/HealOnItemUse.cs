@@ -36,7 +36,7 @@ namespace CombatSystem.Units.PassiveEffects
         }
         private void OnAttack(List<Attack> attacks, bool preview)
         {
-            if (attacks.Count > 0 && attacks[0].SourceItem != null)
+            if (!preview && attacks.Count > 0 && attacks[0].SourceItem != null)
             {
                 OnItemUse(attacks[0].SourceItem);
             }

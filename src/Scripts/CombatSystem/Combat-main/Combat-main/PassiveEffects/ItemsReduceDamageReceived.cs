@@ -35,7 +35,7 @@ namespace CombatSystem.Units.PassiveEffects
         }
         private void OnAttack(List<Attack> attacks, bool preview)
         {
-            if (attacks.Count > 0 && attacks[0].SourceItem != null)
+            if (!preview && attacks.Count > 0 && attacks[0].SourceItem != null)
             {
                 OnItemUse(attacks[0].SourceItem);
             }
@@ -73,6 +73,7 @@ namespace CombatSystem.Units.PassiveEffects
             {
                 if(allUnit==null) continue;
                 var attackReceiveAttackComponent = allUnit.GetComponent<ReceiveAttackComponent>();
+                attackReceiveAttackComponent.PostDefenseEvents -= ModifyAttack;
                 attackReceiveAttackComponent.PostDefenseEvents += ModifyAttack;
             }
         }
@@ -94,7 +95,7 @@ namespace CombatSystem.Units.PassiveEffects
             float val = reductionAtMaxQuality * lastItem.Quality / Item.MAXQUALITY;
             foreach (var hit in attack.Hits)
             {
-               hit.Damage *= val;
+               hit.Damage *= 1 - val;
             }
         }
 

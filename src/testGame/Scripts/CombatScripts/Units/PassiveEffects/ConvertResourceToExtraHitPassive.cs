@@ -54,15 +54,15 @@ namespace CombatSystem.Units.PassiveEffects
             if (costAsMultiplier)
                 costAmount *= resourceMax;
 
-            if (resourceAmount <= (int)costAmount)
+            if (resourceAmount <= (int)costAmount || attacks.TrueForAll(a => a.DoT))
                 return;
 
-            if (resourceCost == ResourceTarget.Health)
+            if (resourceCost == ResourceTarget.Health && !preview)
             {
                 HealthComponent hc = Unit.GetComponent<HealthComponent>();
                 hc.CurrentHealth -= (int)costAmount;
             }
-            if (resourceCost == ResourceTarget.Mana)
+            if (resourceCost == ResourceTarget.Mana && !preview)
             {
                 ManaComponent mc = Unit.GetComponent<ManaComponent>();
                 mc.CurrentMana -= (int)costAmount;
@@ -74,7 +74,7 @@ namespace CombatSystem.Units.PassiveEffects
             {
                 if (a.DoT)
                 {
-                    return;
+                    continue;
                 }
                 if (damageAsMultiplier)
                 {

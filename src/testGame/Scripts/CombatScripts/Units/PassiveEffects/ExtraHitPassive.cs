@@ -31,7 +31,7 @@ namespace CombatSystem.Units.PassiveEffects
             {
                 if (a.DoT)
                 {
-                    return;
+                    continue;
                 }
                 if (damageAsMultiplier)
                 {

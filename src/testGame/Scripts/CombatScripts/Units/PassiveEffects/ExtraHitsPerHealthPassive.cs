@@ -45,7 +45,7 @@ namespace CombatSystem.Units.PassiveEffects
             {
                 if (a.DoT)
                 {
-                    return;
+                    continue;
                 }
                 if (damageAsMultiplier)
                 {
