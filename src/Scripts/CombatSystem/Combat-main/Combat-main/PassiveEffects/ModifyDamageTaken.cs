@@ -20,7 +20,7 @@ namespace CombatSystem.Units.PassiveEffects
 
         public override void RemoveFromUnit(GameObject Unit)
         {
-            var attackComponent = unit.GetComponent<ReceiveAttackComponent>();
+            var attackComponent = Unit.GetComponent<ReceiveAttackComponent>();
             attackComponent.PostDefenseEvents -= ModifyAttack;
         }
 

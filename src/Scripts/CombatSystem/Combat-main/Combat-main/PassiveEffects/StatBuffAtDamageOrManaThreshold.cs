@@ -80,12 +80,12 @@ namespace CombatSystem.Units.PassiveEffects
             if((wasInRange&&isInRange) || (!wasInRange&&!isInRange)) return;//is not new it doesn't change anything;
             if (!wasInRange && isInRange)
             {
-                List<StatBuff> statBuff = unit.GetComponent<StatBuffFactoryComponent>().CreateBuff(amount, Duration, statScaling, statsToBuff, 1, null, mergeType, buffNameKey, buffDescriptionKey,dispellable,purgable);
-                unit.GetComponent<BuffManager>().Add(buffNameKey, statBuff[0]);
+                List<StatBuff> statBuff = Source.GetComponent<StatBuffFactoryComponent>().CreateBuff(amount, Duration, statScaling, statsToBuff, 1, null, mergeType, buffNameKey, buffDescriptionKey,dispellable,purgable);
+                Source.GetComponent<BuffManager>().Add(buffNameKey, statBuff[0]);
             }
             else
             {
-                unit.GetComponent<BuffManager>().GetBuffsAndDebuffs().Find(b => b.BuffNameKey == buffNameKey)?.OnBuffEnd?.Invoke(unit);
+                Source.GetComponent<BuffManager>().GetBuffsAndDebuffs().Find(b => b.BuffNameKey == buffNameKey)?.OnBuffEnd?.Invoke(Source);
             }
         }
 
