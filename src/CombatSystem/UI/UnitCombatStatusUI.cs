@@ -25,7 +25,7 @@ namespace CombatSystem.UI
         private List<GameObject> buffIconInstances = new List<GameObject>();
 
 
-        [SerializeField] private int maxBuffIcons = 2147483647;
+        [SerializeField] private int maxBuffIcons = int.MaxValue;
 
 
         private void Start()

@@ -22,7 +22,7 @@ namespace CombatSystem.UI
                 levelText.text += "+" + levels.ToString();
             }
 
-            if (member.Character.Level == 100)
+            if (member.Character.Level == Characters.Character.MAXLEVEL)
             {
                 xpBar.fillAmount = 1;
                 return;
