@@ -33,12 +33,12 @@ namespace CombatSystem.Units.PassiveEffects
                 return;
 
             HealthComponent hc = attacks[0].Source.GetComponent<HealthComponent>();
-            float x = healthAsPercentage ? ((float)hc.CurrentHealth / hc.CurrentMaxHealth) : hc.CurrentHealth;
+            float health = healthAsPercentage ? ((float)hc.CurrentHealth / hc.CurrentMaxHealth) : hc.CurrentHealth;
             if (healthMissing)
             {
-                x = -x + (healthAsPercentage ? 1 : hc.CurrentMaxHealth);
+                health = -health + (healthAsPercentage ? 1 : hc.CurrentMaxHealth);
             }
-            int count = (int)(x / healthPerHit);
+            int count = (int)(health / healthPerHit);
 
             float dmg = damage;
             foreach (Attack a in attacks)

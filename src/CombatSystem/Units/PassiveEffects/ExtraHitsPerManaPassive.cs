@@ -33,12 +33,12 @@ namespace CombatSystem.Units.PassiveEffects
                 return;
 
             ManaComponent mc = attacks[0].Source.GetComponent<ManaComponent>();
-            float x = manaAsPercentage ? ((float)mc.CurrentMana / mc.CurrentMaxMana) : mc.CurrentMana;
+            float mana = manaAsPercentage ? ((float)mc.CurrentMana / mc.CurrentMaxMana) : mc.CurrentMana;
             if (manaMissing)
             {
-                x = -x + (manaAsPercentage ? 1 : mc.CurrentMaxMana);
+                mana = -mana + (manaAsPercentage ? 1 : mc.CurrentMaxMana);
             }
-            int count = (int)(x / manaPerHit);
+            int count = (int)(mana / manaPerHit);
 
             float dmg = damage;
             foreach (Attack a in attacks)

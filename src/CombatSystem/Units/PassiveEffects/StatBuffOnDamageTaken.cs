@@ -38,18 +38,18 @@ namespace CombatSystem.Units.PassiveEffects
 
         private void OnAttack(Attack attack)
         {
-            float toHeal = 0;
+            float damageTaken = 0;
             foreach (var hit in attack.Hits)
             {
                 if ((hit.ResourceTargetType & ResourceTarget.Health) != 0)
                 {
-                    toHeal += hit.Damage;
+                    damageTaken += hit.Damage;
                 }
             }
 
-            if (toHeal != 0)
+            if (damageTaken != 0)
             {
-                List<StatBuff> statBuff = unit.GetComponent<StatBuffFactoryComponent>().CreateBuff(toHeal * multiplier, Duration, Characters.Stats.Stat.None, statsToBuff, 1, null, mergeType, buffNameKey, buffDescriptionKey,false,false);
+                List<StatBuff> statBuff = unit.GetComponent<StatBuffFactoryComponent>().CreateBuff(damageTaken * multiplier, Duration, Characters.Stats.Stat.None, statsToBuff, 1, null, mergeType, buffNameKey, buffDescriptionKey,false,false);
                 unit.GetComponent<BuffManager>().Add(buffNameKey, statBuff[0]);
             }
             

@@ -219,7 +219,7 @@ namespace CombatSystem.Units.PlayerLogic
             }
         }
 
-        private void Continue(Action a, Action<int> b)
+        private void Continue(Action returnFunction, Action<int> endTurn)
         {
             instance.SetActive(false);
         }

@@ -31,13 +31,13 @@ namespace CombatSystem.Units.UnitComponents
         //first create normal attack
         public List<Attack> CreateAttack(float baseDamageRatio, Attack.DamageType damageType, Stat scaling, int attackCount, int hitCount, ResourceTarget resourceTargetType, Item sourceItem, bool DoT = false, bool preview = false)
         {
-            Attack.AttackHit attack = new Attack.AttackHit();
-            attack.Damage = baseDamageRatio;
-            attack.DamageType = damageType;
-            attack.ResourceTargetType = resourceTargetType;
+            Attack.AttackHit attackHit = new Attack.AttackHit();
+            attackHit.Damage = baseDamageRatio;
+            attackHit.DamageType = damageType;
+            attackHit.ResourceTargetType = resourceTargetType;
             List<Attack.AttackHit> attackHits = new List<Attack.AttackHit>();
             for (int i = 0; i < hitCount; i++)
-                attackHits.Add(attack);
+                attackHits.Add(attackHit);
 
             return CreateAttack(attackHits, scaling, attackCount, sourceItem, DoT, preview);
         }

@@ -72,21 +72,21 @@ namespace CombatSystem.Units.UnitComponents
 
             for (int i = 0; i < count; i++)
             {
-                StatBuff newAttack = new StatBuff();
+                StatBuff newBuff = new StatBuff();
 
-                newAttack.Amount = buffAmount;
-                newAttack.Duration = duration;
-                newAttack.BuffMergeType = mergeType;
-                newAttack.BuffNameKey = buffNameKey;
-                newAttack.BuffDescriptionKey = buffDescriptionKey;
-                newAttack.Source = gameObject;
-                newAttack.SourceItem = sourceItem;
-                newAttack.Stats = statType;
-                newAttack.Cleanseable = cleansable;
-                newAttack.Purgeable = purgeable;
+                newBuff.Amount = buffAmount;
+                newBuff.Duration = duration;
+                newBuff.BuffMergeType = mergeType;
+                newBuff.BuffNameKey = buffNameKey;
+                newBuff.BuffDescriptionKey = buffDescriptionKey;
+                newBuff.Source = gameObject;
+                newBuff.SourceItem = sourceItem;
+                newBuff.Stats = statType;
+                newBuff.Cleanseable = cleansable;
+                newBuff.Purgeable = purgeable;
 
 
-                buffs.Add(newAttack);
+                buffs.Add(newBuff);
             }
 
             PreStatScalingEvents?.Invoke(buffs);
