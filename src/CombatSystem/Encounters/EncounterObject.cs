@@ -132,21 +132,21 @@ namespace CombatSystem.Encounters
                     member.Character.Xp += xp;
                 }
             }
-            var i = Instantiate(xpUIPrefab);
-            i.GetComponent<XPUI>().SetUI(DoLevelUps);
+            var xpUI = Instantiate(xpUIPrefab);
+            xpUI.GetComponent<XPUI>().SetUI(DoLevelUps);
         }
 
-        private void DoLevelUps(List<AdventurePartyMember> members, List<Character> character )
+        private void DoLevelUps(List<AdventurePartyMember> members, List<Character> preLevelCharacters )
         {
             if (members.Count == 0)
             {
                 DoLoot();
                 return;
             }
-            var i = Instantiate(levelUpUIPrefab);
-            i.GetComponent<LevelUpUI>().SetUI(members, character, DoLevelUps);
+            var levelUpUI = Instantiate(levelUpUIPrefab);
+            levelUpUI.GetComponent<LevelUpUI>().SetUI(members, preLevelCharacters, DoLevelUps);
             members.RemoveAt(0);
-            character.RemoveAt(0);
+            preLevelCharacters.RemoveAt(0);
         }
 
         private void DoLoot()
@@ -159,9 +159,9 @@ namespace CombatSystem.Encounters
                 money += e.Money * e.Character.Level;
             }
             Currencies.Money += money;
-            var obj = Instantiate(lootUIPrefab);
-            obj.GetComponent<CollectionNodeUI>().SetUI(items);
-            EscapeToBack ETB = obj.GetComponent<EscapeToBack>();
+            var lootUI = Instantiate(lootUIPrefab);
+            lootUI.GetComponent<CollectionNodeUI>().SetUI(items);
+            EscapeToBack ETB = lootUI.GetComponent<EscapeToBack>();
             ETB.OnEscape += () => Finish();
         }
 

@@ -42,10 +42,10 @@ namespace CombatSystem.UI
                 var hits = Physics.RaycastAll(ray);
                 foreach (var hit in hits)
                 {
-                    var obj = hit.transform.GetComponentInParent<TeamComponent>();
-                    if (obj != null)
+                    var team = hit.transform.GetComponentInParent<TeamComponent>();
+                    if (team != null)
                     {
-                        inspectUI.SetUI(obj.gameObject);
+                        inspectUI.SetUI(team.gameObject);
                         return;
                     }
                 }

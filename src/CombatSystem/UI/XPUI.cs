@@ -10,7 +10,7 @@ namespace CombatSystem.UI
     {
         [SerializeField] List<XPUIElement> elements = new List<XPUIElement>();
         List<AdventurePartyMember> levelingUpMembers = new List<AdventurePartyMember>();
-        List<Character> stats = new List<Character>();
+        List<Character> preLevelCharacters = new List<Character>();
         private System.Action<List<AdventurePartyMember>, List<Character>> OnFinishCallback;
         public void SetUI(System.Action<List<AdventurePartyMember>, List<Character>> OnFinishCallback)
         {
@@ -29,7 +29,7 @@ namespace CombatSystem.UI
                 int levelsGained = 0;
                 if (PlayerParty.Instance.ActiveCharacters[i].Character.LevelUpReady())
                 {
-                    stats.Add(Instantiate(PlayerParty.Instance.ActiveCharacters[i].Character));
+                    preLevelCharacters.Add(Instantiate(PlayerParty.Instance.ActiveCharacters[i].Character));
                     levelsGained = PlayerParty.Instance.ActiveCharacters[i].Character.LevelUp();
                     levelingUpMembers.Add(PlayerParty.Instance.ActiveCharacters[i]);
                 }
@@ -48,7 +48,7 @@ namespace CombatSystem.UI
 
         void Finish()
         {
-            OnFinishCallback?.Invoke(levelingUpMembers, stats);
+            OnFinishCallback?.Invoke(levelingUpMembers, preLevelCharacters);
         }
     }
 }
