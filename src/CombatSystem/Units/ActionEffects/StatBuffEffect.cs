@@ -71,8 +71,7 @@ namespace CombatSystem.Units.ActionEffects
             }
             
             
-            List<StatBuff> buffList = null;
-            buffList = Source.GetComponent<StatBuffFactoryComponent>().CreateBuff(baseValue, Duration, StatScaling, Stats, targets.Count, sourceItem, mergeType, buffNameKey, buffDescriptionKey, cleanseable, purgeable);
+            List<StatBuff> buffList = Source.GetComponent<StatBuffFactoryComponent>().CreateBuff(baseValue, Duration, StatScaling, Stats, targets.Count, sourceItem, mergeType, buffNameKey, buffDescriptionKey, cleanseable, purgeable);
             if (sourceItem != null)
             {
                 foreach (var trait in sourceItem.InherentTraits)

@@ -26,7 +26,6 @@ namespace CombatSystem.Units.PassiveEffects
 
         private void ModifyAttack(Attack attack)
         {
-            float damageMultiplier = this.damageMultiplier;
             foreach (var hit in attack.Hits)
             {
                 if((hit.DamageType & affectedTypes) != 0)
