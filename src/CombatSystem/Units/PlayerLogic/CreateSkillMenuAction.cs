@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
 using CombatSystem.UI;
-using PlayerSkilLUIElement = CombatSystem.UI.PlayerSkillUIElement;
 
 namespace CombatSystem.Units.PlayerLogic
 {
