@@ -48,7 +48,7 @@ namespace Overworld.OnZoneEnterEvents
 
         public int CompareTo(ZoneEvent other)
         {
-            if ((Object)other == null)
+            if (other == null)
             {
                 return 1;
             }
