@@ -28,7 +28,7 @@ namespace Characters
         {
             List<Item> drops = new List<Item>();
             int dropCount = (int)(minimumDrops * DifficultyHandler.LootQuantityMultiplier);
-            for (int i = (int)(maximumDrops * DifficultyHandler.LootQuantityMultiplier); dropCount < i; dropCount++)
+            for (int maxDropCount = (int)(maximumDrops * DifficultyHandler.LootQuantityMultiplier); dropCount < maxDropCount; dropCount++)
             {
                 if (Random.Range(0f, 1f) > recursiveDropChance)
                 {
