@@ -49,8 +49,8 @@ namespace Synthesis.Recipes.UI
             {
                 GameObject temp = Instantiate(traitElementPrefab, traitElementParent);
                 temp.GetComponent<TraitUIElement>().SetUI(trait);
-                TraitUIElement pie = temp.GetComponent<TraitUIElement>();
-                pie.OnClickEvents += () => SelectOrUnSelectTrait(trait);
+                TraitUIElement traitElement = temp.GetComponent<TraitUIElement>();
+                traitElement.OnClickEvents += () => SelectOrUnSelectTrait(trait);
                 OnHoverGeneric hoverable = temp.GetComponentInChildren<OnHoverGeneric>();
                 hoverable.OnHoverEvents += () => OnElementHover(trait);
             }
