@@ -32,12 +32,12 @@ namespace Characters.UI
         public void SetUISkill(IUnitAction action)
         {
             manaField.enabled = false;
-            SimpleUnitAction b = action as SimpleUnitAction;
-            if (b != null)
+            SimpleUnitAction simpleAction = action as SimpleUnitAction;
+            if (simpleAction != null)
             {
-                nameField.GetComponent<I2.Loc.Localize>().Term = b.NameKey;
-                icon.sprite = b.Icon;
-                descriptionKey = b.DescriptionKey;
+                nameField.GetComponent<I2.Loc.Localize>().Term = simpleAction.NameKey;
+                icon.sprite = simpleAction.Icon;
+                descriptionKey = simpleAction.DescriptionKey;
             }
         }
 

@@ -19,14 +19,14 @@ namespace Characters.UI
 
             for (int j = 0; j < characterIcons.Count; j++)
             {
-                CharacterIcon i = characterIcons[j];
+                CharacterIcon icon = characterIcons[j];
                 if (j < members.Count && members[j] != null)
                 {
-                    i.gameObject.SetActive(true);
-                    i.SetUI(members[j], MakeStatusUI);
+                    icon.gameObject.SetActive(true);
+                    icon.SetUI(members[j], MakeStatusUI);
                 } else
                 {
-                    i.gameObject.SetActive(false);
+                    icon.gameObject.SetActive(false);
                 }
             }
         }
