@@ -21,41 +21,41 @@ namespace Inventory.UI
 
         private void Update()
         {
-            Item recipe = GetComponent<InventoryItemElement>().TargetInventoryItem;
-            if (recipe != null)
+            Item item = GetComponent<InventoryItemElement>().TargetInventoryItem;
+            if (item != null)
             {
                 string extension = "";
-                float outputInt = recipe.StorePrice;
-                outputInt *= StorePriceMultiplier;
+                float price = item.StorePrice;
+                price *= StorePriceMultiplier;
 
-                if (outputInt > Mathf.Pow(10, 15))
+                if (price > Mathf.Pow(10, 15))
                 {
-                    outputInt = outputInt / Mathf.Pow(10, 15);
+                    price = price / Mathf.Pow(10, 15);
                     extension = "q";
                 }
-                else if (outputInt > Mathf.Pow(10, 12))
+                else if (price > Mathf.Pow(10, 12))
                 {
-                    outputInt = outputInt / Mathf.Pow(10, 12);
+                    price = price / Mathf.Pow(10, 12);
                     extension = "t";
                 }
-                else if (outputInt > Mathf.Pow(10, 9))
+                else if (price > Mathf.Pow(10, 9))
                 {
-                    outputInt = outputInt / Mathf.Pow(10, 9);
+                    price = price / Mathf.Pow(10, 9);
                     extension = "b";
                 }
-                else if (outputInt > Mathf.Pow(10, 6))
+                else if (price > Mathf.Pow(10, 6))
                 {
-                    outputInt = outputInt / Mathf.Pow(10, 6);
+                    price = price / Mathf.Pow(10, 6);
                     extension = "m";
                 }
-                else if (outputInt > Mathf.Pow(10, 3))
+                else if (price > Mathf.Pow(10, 3))
                 {
-                    outputInt = outputInt / Mathf.Pow(10, 3);
+                    price = price / Mathf.Pow(10, 3);
                     extension = "k";
                 }
 
-                outputInt = Mathf.Ceil(outputInt);
-                priceField.text = outputInt.ToString("n0") + extension;
+                price = Mathf.Ceil(price);
+                priceField.text = price.ToString("n0") + extension;
             }
         }
 
