@@ -8,10 +8,10 @@ namespace Stores {
         public string StoreKey;
         public List<StoreItem> storeItems;
         [SerializeField] private int daysPerRestock;
-        private int lastVisitedDay;
+        private int lastRestockedDay;
 
         public int DaysPerRestock { get { return daysPerRestock; } set { daysPerRestock = value; } }
-        public int LastRestockedDay { get { return lastVisitedDay; } set { lastVisitedDay = value; } }
+        public int LastRestockedDay { get { return lastRestockedDay; } set { lastRestockedDay = value; } }
 
         [System.Serializable]
         public class StoreItem {
